@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component, present only as a scene marker.
+/// </summary>
+public class PageManager : MonoBehaviour
+{
+}
