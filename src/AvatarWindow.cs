@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using TapsellSDK;
 using UnityEngine;
 using UnityEngine.UI;
 

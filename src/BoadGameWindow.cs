@@ -1,5 +1,4 @@
 using System;
-using TapsellSDK;
 using UnityEngine;
 using UnityEngine.UI;
 

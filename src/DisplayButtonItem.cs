@@ -151,7 +151,7 @@ public class DisplayButtonItem : MonoBehaviour
     /// </summary>
     void Set()
     {
-        if (OrgRecordManager.P.status == OrgRecordManager.Record.Status.Recording && type == Type.Profile)
+        if (OrgRecordManager.P.status == OrgRecordManager.Status.Recording && type == Type.Profile)
         {
             ToastSystem.Toast("در هنگام ضبط امکان تغییر ساز وجود ندارد ", 1);
         }

@@ -19,6 +19,6 @@ public class FText : MonoBehaviour
   public void SetText(string text)
   {
     _text = text;
-    GetComponent<UnityEngine.UI.Text>().text = System.Collections.Farsi.ToFarsi(text);
+    GetComponent<UnityEngine.UI.Text>().text = Farsi.ToFarsi(text);
   }
 }

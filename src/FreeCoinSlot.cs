@@ -46,7 +46,7 @@ public class FreeCoinSlot : MonoBehaviour
     if (type == FreeSlotType.Dokan)
       gameObject.SetActive(false);
 
-    eranCoinTxt.text = System.Collections.Farsi.ToFarsi(coinEarn + " سکه");
+    eranCoinTxt.text = Farsi.ToFarsi(coinEarn + " سکه");
     RefreshView();
 
     // The countdown text is refreshed every 0.3 s, and only for video slots.

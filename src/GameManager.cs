@@ -77,6 +77,8 @@ public class GameManager : MonoBehaviour
       SaveSystem.Save();
     }
 
+    CreateRetentionNotifs();
+
     // float.Parse(Application.version) throws on versions like "1.2.3" and depends on the device
     // culture. Only returning players (level > 1) see new features.
     if (level > 1 && SaveSystem.GetFloat("lastVersion", 0) < float.Parse(Application.version))

@@ -98,7 +98,7 @@ public class GamePage : MonoBehaviour
   {
     // Every 0.5 s: for players below level 3, over 100 paced presses followed by 1 s of silence
     // give 1 xp, but not while recording.
-    if ((keyDownCounter > 100) && (Time.time - lastKeyboarKeyDownTime > 1) && (GameManager.level < 3) && (OrgRecordManager.P.status != OrgRecordManager.STATUS.REC))
+    if ((keyDownCounter > 100) && (Time.time - lastKeyboarKeyDownTime > 1) && (GameManager.level < 3) && (OrgRecordManager.P.status != OrgRecordManager.Status.Recording))
     {
       GameManager.EarnXp(1);
       keyDownCounter = 0;

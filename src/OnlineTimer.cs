@@ -23,7 +23,7 @@ public class OnlineTimer : MonoBehaviour
             {
                 elapsedTime = 0;
                 SaveSystem.SetDouble("onlineTimer_" + key + "_timer", 0);
-                SaveSystem.SetString("onlineTimer_" + key + "_exitTime", OrgNetworkManager.serverOnlineTimeNow.ToString());
+                SaveSystem.SetString("onlineTimer_" + key + "_exitTime", GetNow().ToString());
                 SaveSystem.Save();
             }
         }

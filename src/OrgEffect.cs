@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Audio;
-using UnityEngine.Serialization;
 
 [CreateAssetMenu(fileName = "OrgEffect", menuName = "CustomData/OrgEffect",order = 1)]
 public class OrgEffect : DataTypeBase

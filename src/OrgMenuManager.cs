@@ -283,7 +283,7 @@ public class OrgMenuManager : MonoBehaviour
     {
         // While recording, leaving asks for confirmation first; the recorder is stopped and its
         // button reset before the menu opens.
-        if(OrgRecordManager.P.status == OrgRecordManager.Status.recording)
+        if(OrgRecordManager.P.status == OrgRecordManager.Status.Recording)
         {
             // Persian prompt asking whether to cancel music recording mode.
             YesNoWindow.showDialog("انصراف از حالت ضبط موسیقی ؟",()=>

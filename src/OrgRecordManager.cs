@@ -493,7 +493,7 @@ public class OrgRecordManager : MonoBehaviour
                 Clear();
                 _customTimer = -2;
                 _lines.SetActive(true);
-                OrgManager.instance.SetPitch(1);
+                OrgManager.instance.SetPitch(1, false);
                 P.status = Status.Playing;
                 {
                     int count = currentClip.notes.Count;
@@ -719,6 +719,8 @@ public class OrgRecordManager : MonoBehaviour
                 duration = data[i]["duration"].AsFloat,
             });
         }
+        currentClip.AddEvent(new RecordClip.Event() { name = "SAZ", value = OrgManager.instance.currentProfile.key });
+        currentClip.clipLength = currentClip.notes.Max(x => x.time + x.duration);
         Play("");
     }
     void SetCameraRecorderTime(float t)

@@ -102,7 +102,7 @@ public class ProfileWindow : Window
             true,
             true,
             true,
-            cacheTime: cacheTime);
+            useCacheTime: cacheTime);
     }
     
     public void EditNickname()

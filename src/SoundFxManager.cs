@@ -8,6 +8,7 @@ using UnityEngine;
     {
         public AudioSource audioSource;
         public AudioSource audioSource2Shot;
+        public AudioClip audioFx;
         private static bool trackFxIsOld;
 	
         public static SoundFxManager instance {get; private set;}
@@ -15,6 +16,17 @@ using UnityEngine;
         public void Awake()
         {
             instance = this;
+        }
+
+        public void KeyFx()
+        {
+            if (GameManager._setting_keyEffect)
+                PlayFx(audioFx);
+        }
+        public void AlertFx()
+        {
+            if (GameManager._setting_keyEffect)
+                PlayFx(ShareResource.instance.alertAudioClip);
         }
 
         /// <summary>

@@ -24,6 +24,12 @@ public class ToastItem : MonoBehaviour
         StartCoroutine(Process(duration));
     }
     
+    public void Bind(ToastSystem.Data data)
+    {
+        SetText(data.desc);
+        duration = data.timer;
+    }
+
     public void SetText(string text)
     {
         textUi.text = text.ToFarsi();

@@ -10,12 +10,12 @@ public class UI_Avatar : MonoBehaviour
 	}
 
     /// <summary>
-    /// Only default-type avatars resolve to a built-in sprite; other types and unknown keys leave
+    /// Only inner-type avatars resolve to a built-in sprite; other types and unknown keys leave
     /// the current sprite unchanged.
     /// </summary>
     public void Bind(Avatar avatar)
     {
-        if (avatar.type == Avatar.Type.Default)
+        if (avatar.type == Avatar.Type.Inner)
         {
             AvatarData avatatData = ValueResources.GetAvatarByKey(avatar.data);
 

@@ -26,6 +26,12 @@ public abstract class Window : MonoBehaviour
 		OnClose();
 	}
 
+	public void MoveToFrontSiblingIndex()
+	{
+		// The last child of windowsRoot is the one MenuManager.IsOpenWindow checks.
+		transform.SetAsLastSibling();
+	}
+
 	public virtual void OnOpen()
 	{
 		

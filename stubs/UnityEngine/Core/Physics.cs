@@ -1,0 +1,124 @@
+// Stand-in for the Unity engine (Camera, Ray, RaycastHit, Physics, Collider, BoxCollider, LayerMask): orthographic picking of boxes.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct Ray
+    {
+        public Vector3 origin, direction;
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+        public Vector3 GetPoint(float d) => origin + direction * d;
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public float distance { get; set; }
+        public Collider collider { get; set; }
+        public Transform transform => collider != null ? collider.transform : null;
+    }
+
+    [Serializable]
+    public struct LayerMask
+    {
+        [SerializeField] int m_Mask;
+        public int value { get => m_Mask; set => m_Mask = value; }
+        public static implicit operator int(LayerMask m) => m.m_Mask;
+        public static implicit operator LayerMask(int v) => new LayerMask { m_Mask = v };
+    }
+
+    public class Collider : Component
+    {
+        [SerializeField] bool m_Enabled = true;
+        public bool isTrigger;
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        internal override bool IsEnabled => m_Enabled;
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+    }
+
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = ~(1 << 2);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
+        // Nearest enabled BoxCollider on an active object in the mask; boxes are axis-aligned (rotation ignored).
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default;
+            float best = maxDistance;
+            bool found = false;
+            foreach (var c in Engine.components)
+            {
+                if (!(c is BoxCollider b) || b.m_Destroyed || !b.enabled || !b.gameObject.activeInHierarchy) continue;
+                if ((layerMask & (1 << b.gameObject.layer)) == 0) continue;
+                var t = b.transform;
+                var s = Vector3.Scale(b.size, t.lossyScale);
+                var ctr = t.position + t.rotation * Vector3.Scale(b.center, t.lossyScale);
+                if (Slab(ray, ctr, new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)) * 0.5f, out float d) && d <= best)
+                {
+                    best = d; found = true;
+                    hitInfo = new RaycastHit { collider = b, distance = d, point = ray.GetPoint(d) };
+                }
+            }
+            return found;
+        }
+        static bool Slab(Ray r, Vector3 c, Vector3 half, out float dist)
+        {
+            float tmin = 0f, tmax = float.PositiveInfinity;
+            dist = 0;
+            for (int i = 0; i < 3; i++)
+            {
+                float o = r.origin[i], d = r.direction[i], lo = c[i] - half[i], hi = c[i] + half[i];
+                if (Math.Abs(d) < 1e-8f) { if (o < lo || o > hi) return false; continue; }
+                float t1 = (lo - o) / d, t2 = (hi - o) / d;
+                if (t1 > t2) { var x = t1; t1 = t2; t2 = x; }
+                tmin = Math.Max(tmin, t1); tmax = Math.Min(tmax, t2);
+                if (tmin > tmax) return false;
+            }
+            dist = tmin;
+            return true;
+        }
+    }
+
+    public class Camera : Behaviour
+    {
+        public bool orthographic = true;
+        public float orthographicSize = 5f;
+        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
+
+        public static Camera main
+        {
+            get
+            {
+                Camera first = null;
+                foreach (var c in Engine.components)
+                    if (c is Camera cam && !cam.m_Destroyed && cam.enabled && cam.gameObject.activeInHierarchy)
+                    { if (cam.gameObject.tag == "MainCamera") return cam; first = first ?? cam; }
+                return first;
+            }
+        }
+        public float aspect => (float)Screen.width / Screen.height;
+
+        // Screen pixels to world through the orthographic box; the camera's rotation turns screen right/up/depth.
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            float x = (p.x / Screen.width - 0.5f) * 2f * orthographicSize * aspect;
+            float y = (p.y / Screen.height - 0.5f) * 2f * orthographicSize;
+            var t = transform;
+            return t.position + t.rotation * new Vector3(x, y, p.z);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 w)
+        {
+            var t = transform;
+            var l = Quaternion.Inverse(t.rotation) * (w - t.position);
+            return new Vector3((l.x / (2f * orthographicSize * aspect) + 0.5f) * Screen.width, (l.y / (2f * orthographicSize) + 0.5f) * Screen.height, l.z);
+        }
+        public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), transform.rotation * Vector3.forward);
+    }
+}
