@@ -10,7 +10,6 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 public static class Commands
 {
@@ -23,11 +22,13 @@ public static class Commands
   show <object path>                  print whether it is active, and the texts under it
   list <object path>                  print its children
   wait <seconds>  |  quit  |  help
-paths start at a root (Canvas, Org, Managers, Scene); 'name[i]' picks the i-th child of that name (clones are '#').";
+paths start at a root (Canvas, Org, Managers, Scene); 'name[i]' picks the i-th child of that name (clones are '#');
+quote a path or an argument that has spaces. Commands run one a frame, once the App scene has started.";
 
     public static readonly ConcurrentQueue<string> queue = new ConcurrentQueue<string>();
     static DateTime waitUntil;
     static readonly HashSet<int> toastsSeen = new HashSet<int>();
+    static GameObject started;
     static OrgRecordManager keysHooked;
     static readonly HashSet<int> keysDown = new HashSet<int>();
     static readonly Dictionary<Component, bool> shown = new Dictionary<Component, bool>();
@@ -43,15 +44,17 @@ paths start at a root (Canvas, Org, Managers, Scene); 'name[i]' picks the i-th c
     /// <summary>Runs on the loop thread each frame: logs what appeared, then runs the next command unless waiting.</summary>
     public static void Frame()
     {
-        Watch();
-        // Commands wait for the App scene (the splash loads it after 2 s) and for a running wait.
-        if (!SceneKit.roots.ContainsKey("Canvas") || DateTime.Now < waitUntil || !queue.TryDequeue(out var line)) return;
+        // Commands wait for the App scene (the splash loads it after 2 s) to have started, and for a running wait.
+        if (!SceneKit.roots.TryGetValue("Canvas", out var canvas) || !canvas) return;
+        if (canvas != started) { started = canvas; return; }
+        Watch(canvas);
+        if (DateTime.Now < waitUntil || !queue.TryDequeue(out var line)) return;
         try { Run(line); }
         catch (Exception e) { Log("! " + line + ": " + (e is TargetInvocationException ? e.InnerException : e)); }
     }
 
     // Toasts as they show, windows and pages as they open or close, keys as they go down and up.
-    static void Watch()
+    static void Watch(GameObject canvas)
     {
         if (OrgRecordManager.P && OrgRecordManager.P != keysHooked)
         {
@@ -65,13 +68,12 @@ paths start at a root (Canvas, Org, Managers, Scene); 'name[i]' picks the i-th c
             };
             keysHooked.onKeyUp += m => { if (keysDown.Remove(m)) Log("[key up] midi " + m); };
         }
-        if (!SceneKit.roots.TryGetValue("Canvas", out var canvas) || !canvas) return;
         foreach (var t in canvas.GetComponentsInChildren<ToastItem>())
             if (toastsSeen.Add(t.GetInstanceID())) Log("[toast] " + t.textUi.text);
         foreach (var c in canvas.GetComponentsInChildren<Window>(true).Cast<Component>().Concat(canvas.GetComponentsInChildren<Page>(true)))
         {
             bool now = c.gameObject.activeSelf;
-            if (shown.TryGetValue(c, out var was) && was != now) Log((now ? "[open] " : "[closed] ") + PathOf(c.transform));
+            if (shown.TryGetValue(c, out var was) ? was != now : now) Log((now ? "[open] " : "[closed] ") + PathOf(c.transform));
             shown[c] = now;
         }
     }
@@ -105,16 +107,31 @@ paths start at a root (Canvas, Org, Managers, Scene); 'name[i]' picks the i-th c
         }
     }
 
+    const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
     /// <summary>Invokes the first method so named that takes the given arguments (the rest defaulted), on one of
     /// the object's components or the GameObject itself; a returned coroutine is started on that component.
-    /// Prints what it returns.</summary>
+    /// Prints what it returns. Several words may also be one text argument.</summary>
     static void Call(GameObject go, string name, string[] given)
+    {
+        if (TryCall(go, name, given) || given.Length > 1 && TryCall(go, name, new[] { string.Join(" ", given) })) return;
+        // No such method: with no arguments, print a field or property so named.
+        foreach (var c in given.Length > 0 ? new Component[0] : go.GetComponents<Component>())
+        {
+            var f = c.GetType().GetField(name, Any);
+            var p = c.GetType().GetProperty(name, Any);
+            if (f != null || p != null) { Log("= " + (f != null ? f.GetValue(c) : p.GetValue(c))); return; }
+        }
+        throw new Exception(go.name + " has no method " + name + " taking " + given.Length + " argument(s)");
+    }
+
+    static bool TryCall(GameObject go, string name, string[] given)
     {
         int n = given.Length;
         foreach (var target in go.GetComponents<Component>().Cast<object>().Append(go))
-            foreach (var mi in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            foreach (var mi in target.GetType().GetMethods(Any))
             {
                 var ps = mi.GetParameters();
                 if (mi.Name != name || ps.Length < n || ps.Skip(n).Any(p => !p.HasDefaultValue)) continue;
@@ -122,16 +139,9 @@ paths start at a root (Canvas, Org, Managers, Scene); 'name[i]' picks the i-th c
                 var r = mi.Invoke(mi.IsStatic ? null : target, args);
                 if (r is IEnumerator e && target is MonoBehaviour mb) mb.StartCoroutine(e);
                 else if (mi.ReturnType != typeof(void)) Log("= " + r);
-                return;
+                return true;
             }
-        // No such method: with no arguments, print a field or property so named.
-        foreach (var c in go.GetComponents<Component>())
-        {
-            var f = c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-            var p = c.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-            if (n == 0 && (f != null || p != null)) { Log("= " + (f != null ? f.GetValue(c) : p.GetValue(c))); return; }
-        }
-        throw new Exception(go.name + " has no method " + name + " taking " + n + " argument(s)");
+        return false;
     }
 
     static object Convert(string s, System.Type t) =>

@@ -104,7 +104,7 @@ public static class GameScene
         Add<RecordNote>("Org/Recorder/_RecoredrNoteSample");
         Add<SpriteRenderer>("Org/Recorder/_RecoredrEventSample");
         Add<RecordEvent>("Org/Recorder/_RecoredrEventSample");
-        var rec = Add<OrgRecordManager>("Org/Recorder", r =>
+        Add<OrgRecordManager>("Org/Recorder", r =>
         {
             r.midiFile = new TextAsset(File.ReadAllText(Path.Combine(DataFolder, "song.json")));
             r._uploadMusicPanel = Go("Canvas/Pages/GamePlayerPage/UploadPanel");
@@ -188,6 +188,7 @@ public static class GameScene
         Win<MessageWindow>("MessageWindow");
         var input = Win<InputTextWindow>("InputTextWindow");
         Wire(input.inputName.onValueChanged, input, "OnChangeValue");
+        Wire(input.inputName.onValueChanged, Add<FAInputText>("Canvas/Windows/InputTextWindow/inputName"), "Fix");
         var like = Win<LikeWindow>("LikeWindow");
         Wire(like.likeSlider.onValueChanged, like, "OnChangeSliderValue");
         Win<NewFeaturesWindow>("NewFeaturesWindow");
