@@ -118,6 +118,7 @@ public class OrgRecordManager : MonoBehaviour
             if (!File.Exists(Application.persistentDataPath + "/localSongs/" + clip.localFileId))
             {
                 File.WriteAllBytes(Application.persistentDataPath + "/localSongs/" + clip.localFileId, clip.GetBytes());
+                clip.localFileId = Application.persistentDataPath + "/localSongs/" + clip.localFileId;
                 clip.localDateTime = DateTime.Now;
                 return true;
             }

@@ -91,9 +91,11 @@ public class OrgRitmSystem : MonoBehaviour
             audioSource.loop = false;
             audioSource.Play();
             latencyDetectionFlag = true;
-            // Waits the intro's length before swapping to the loop; a second Play during this wait
-            // can be overridden when it resumes.
+            // Waits the intro's length before swapping to the loop, unless another Play or End came
+            // during this wait.
             yield return new WaitForSeconds(ritm.start.length);
+            if (current != ritm)
+                yield break;
         }
 
         if (ritm.loop)

@@ -112,7 +112,7 @@ public static class GameScene
             r.uiPlayer = Add<UIPlayer>("Canvas/OrgMenu/Player/UIPlayer");
         });
         Add<OrgRitmSystem>("Org/Ritm", s => s.audioSource = Add<AudioSource>("Org/Ritm"));
-        Add<OrgAcordSystem>("Org/Acord", s => s.audioSource = Add<AudioSource>("Org/Acord"));
+        Add<OrgAcordSystem>("Org/Acord", s => s.audioSource = Add<AudioSource>("Org/Acord", a => a.loop = true));
         Add<OrgPadSystem>("Org/Pad", s => s.audioSource = Add<AudioSource>("Org/Pad"));
 
         // The UI: menu manager, the keyboard's menu (instrument panel and player panel), mini profile, pages, windows.

@@ -23,18 +23,17 @@ namespace Firebase.Messaging
         public static bool TokenRegistrationOnInitEnabled { get; set; }
 
         static EventHandler<TokenReceivedEventArgs> tokenReceived;
-        static bool pending;
+        static GameObject delivery;
 
         public static event EventHandler<TokenReceivedEventArgs> TokenReceived
         {
             add
             {
                 tokenReceived += value;
-                if (pending) return;
-                pending = true;
-                var go = new GameObject("FirebaseMessaging");
-                UnityEngine.Object.DontDestroyOnLoad(go);
-                go.AddComponent<TokenDelivery>();
+                if (delivery) return;
+                delivery = new GameObject("FirebaseMessaging");
+                UnityEngine.Object.DontDestroyOnLoad(delivery);
+                delivery.AddComponent<TokenDelivery>();
             }
             remove { tokenReceived -= value; }
         }
@@ -49,7 +48,6 @@ namespace Firebase.Messaging
 
         internal static void Deliver()
         {
-            pending = false;
             if (tokenReceived == null) return;
             foreach (EventHandler<TokenReceivedEventArgs> h in tokenReceived.GetInvocationList())
                 if (!(h.Target is UnityEngine.Object o) || o) // handlers of destroyed objects (an earlier run) are skipped
