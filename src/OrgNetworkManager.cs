@@ -181,6 +181,7 @@ public class OrgNetworkManager : MonoBehaviour
         {
             string loginToken = (string)json["loginToken"];
             _serverTimeLogin = DateTime.Parse((string)json["now"]);
+            _elapsedTime = 0;
             isLogin = true;
             SaveSystem.SetString("LoginToken", loginToken);
             SaveSystem.Save();
@@ -249,6 +250,7 @@ public class OrgNetworkManager : MonoBehaviour
 
             accountId = long.Parse((string)x["accountId"]);
             _serverTimeLogin = DateTime.Parse((string)x["now"]);
+            _elapsedTime = 0;
             // A nonzero m counts as true.
             m = ((int)x["m"]) == 0 ? false : true;
             SaveSystem.SetString("AccountId", accountId.ToString());

@@ -43,6 +43,7 @@ public static class GameScene
     static HandTutorial Hand(string path, HandTutorial.Type type)
     {
         Add<Animator>(path);
+        Go(path).SetActive(false);
         return Add<HandTutorial>(path, h => h.type = type);
     }
 

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -26,8 +27,14 @@ public static class Game
     public static string Boot(string data = null, string api = null)
     {
         EngineHost.Reset();
+        // As at a relaunch: the static events of the last run's objects and the login state start anew.
         foreach (var e in new[] { "onChangeCoins", "onChangeXp", "onChangeLevel" })
-            typeof(GameManager).GetField(e, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+            typeof(GameManager).GetField(e, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        foreach (var f in new[] { "_serverTimeLogin", "_elapsedTime", "isLogin", "accountId", "m" })
+        {
+            var field = typeof(OrgNetworkManager).GetField(f, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            field.SetValue(null, Activator.CreateInstance(field.FieldType));
+        }
         lock (log) log.Clear();
         EngineHost.log = s => { lock (log) log.Add(s); };
         data ??= Path.Combine(Path.GetTempPath(), "org-test-" + Guid.NewGuid().ToString("N"));
@@ -44,15 +51,19 @@ public static class Game
             EngineHost.Step(0.05f);
     }
 
-    /// <summary>Runs frames until cond holds (web answers arrive in real time); false after the time is up.</summary>
+    /// <summary>Runs frames in real time, as the engine does, until cond holds (web answers arrive in real time);
+    /// false after the time is up.</summary>
     public static bool Until(Func<bool> cond, float seconds = 10)
     {
-        var end = DateTime.Now.AddSeconds(seconds);
+        var start = DateTime.Now;
+        var last = start;
         while (!cond())
         {
-            if (DateTime.Now > end) return false;
-            EngineHost.Step(0.05f);
-            Thread.Sleep(2);
+            if ((DateTime.Now - start).TotalSeconds > seconds) return false;
+            Thread.Sleep(5);
+            var now = DateTime.Now;
+            EngineHost.Step(Math.Min((float)(now - last).TotalSeconds, 0.05f));
+            last = now;
         }
         return true;
     }

@@ -1,0 +1,59 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class T3SceneHelperTests
+{
+    // The stand-in LineRenderer has no GetPosition(s).
+    static Vector3[] Points(LineRenderer r) =>
+        (Vector3[])((Vector3[])typeof(LineRenderer).GetField("m_Positions", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(r)).Clone();
+
+    [Fact]
+    public void SceneHelpers_EachChangesWhatItDrivesOverFrames()
+    {
+        Game.Boot();
+        var clouds = Game.Find("Scene/Clouds").transform;
+        var water = Game.Find<MeshRenderer>("Scene/Water").material;
+        var fan = Game.Find("Scene/Fan").transform;
+        var tree = Game.Find<AnimTools_Tree>("Scene/Tree").body;
+        var rope = Game.Find<LineRenderer>("Scene/Rope");
+        var lamp = Game.Find("Scene/Lamp").transform;
+        var shadow = Game.Find("Scene/Shadow").transform;
+        var delayText = Game.Find<DPSSSS>("Canvas/AudioDelay").text;
+        Vector3 cloudsAt = clouds.position, fanAt = fan.localEulerAngles, treeAt = tree.eulerAngles;
+        Vector2 waterAt = water.mainTextureOffset;
+        Vector3[] ropeAt = Points(rope);
+        lamp.localPosition = new Vector3(1, -1, 0);
+        GameManager.instance.audioDelay = 0.25f;
+        Game.Run(1);
+
+        Assert.Equal(0.3f, clouds.position.x - cloudsAt.x, 2);
+        Assert.NotEqual(waterAt, water.mainTextureOffset);
+        Assert.Equal(90, ((fan.localEulerAngles.z - fanAt.z) % 360 + 360) % 360, 0);
+        Assert.NotEqual(treeAt, tree.eulerAngles);
+        Assert.True(rope.positionCount > 10);
+        Assert.NotEqual(ropeAt, Points(rope));
+        Assert.Equal(0.4f, Game.Find<SpriteRenderer>("Scene/Lamp").color.a, 3);
+        Assert.Equal(10, lamp.localEulerAngles.z, 2);
+        Assert.Equal(lamp.position, shadow.position);
+        Assert.Equal(0.25f.ToString(), delayText.text);
+
+        var hand = Game.Find<HandTutorial>("Canvas/Pages/MainMenu/tutorial_first");
+        hand.target = lamp;
+        hand.offsetTarget = new Vector3(0, 1, 0);
+        Game.Do("call Canvas OpenPage MainMenu");
+        Game.Run(0.1f);
+        Assert.Equal(lamp.position + hand.offsetTarget, hand.transform.position);
+
+        Game.Do("call Canvas/Pages/EnterPage/Logo DeActive");
+        Assert.False(Game.Find<Animator>("Canvas/Pages/EnterPage/Logo").enabled);
+
+        Game.Do("call Scene/AudioDelayTest SetActive true");
+        Game.Run(0.1f);
+        lock (Game.log) Game.log.Clear();
+        Game.Do("key Space");
+        Game.Run(0.5f);
+        Assert.True(Game.Find<DPSLIB>("Scene/AudioDelayTest").source.isPlaying);
+        lock (Game.log) Assert.Contains(Game.log, l => float.TryParse(l, out var t) && t > 0);
+    }
+}
