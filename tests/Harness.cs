@@ -27,7 +27,7 @@ public static class Game
     public static string Boot(string data = null, string api = null)
     {
         EngineHost.Reset();
-        // As at a relaunch: the static events of the last run's objects and the login state start anew.
+        // As at a relaunch: the static events of the last run's objects, the login state and the volume start anew.
         foreach (var e in new[] { "onChangeCoins", "onChangeXp", "onChangeLevel" })
             typeof(GameManager).GetField(e, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         foreach (var f in new[] { "_serverTimeLogin", "_elapsedTime", "isLogin", "accountId", "m" })
@@ -35,6 +35,7 @@ public static class Game
             var field = typeof(OrgNetworkManager).GetField(f, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
             field.SetValue(null, Activator.CreateInstance(field.FieldType));
         }
+        AudioListener.volume = 1;
         lock (log) log.Clear();
         EngineHost.log = s => { lock (log) log.Add(s); };
         data ??= Path.Combine(Path.GetTempPath(), "org-test-" + Guid.NewGuid().ToString("N"));
