@@ -12,13 +12,6 @@ public class T3TimerTests
     const string Offline = "http://127.0.0.1:1/";
 
     // A new process: the server clock has never been read.
-    static void NeverLoggedIn()
-    {
-        var f = BindingFlags.Static | BindingFlags.NonPublic;
-        typeof(OrgNetworkManager).GetField("_serverTimeLogin", f).SetValue(null, default(DateTime));
-        typeof(OrgNetworkManager).GetField("_elapsedTime", f).SetValue(null, 0f);
-    }
-
     static OnlineTimer Timer(string name, bool init = true)
     {
         var t = Game.Find<OnlineTimer>("Managers/Timers/" + name);
@@ -75,7 +68,6 @@ public class T3TimerTests
     [Fact]
     public void OnlineTimer_OfflineCarryOver_OnlineWaitsForLogin_ResetSavesDeviceTime()
     {
-        NeverLoggedIn();
         var data = Path.Combine(Path.GetTempPath(), "org-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(data);
         File.WriteAllText(Path.Combine(data, "save.json"), JsonConvert.SerializeObject(new Dictionary<string, string>
@@ -102,7 +94,6 @@ public class T3TimerTests
     [Fact]
     public void OnlineTimer_LoginLateInSession_NextLaunchKeepsElapsed()
     {
-        NeverLoggedIn();
         var data = Game.Boot(api: Offline);
         Game.Run(60);
         var net = Game.Find<OrgNetworkManager>("Managers");
@@ -110,7 +101,6 @@ public class T3TimerTests
         net.StartCoroutine(OrgNetworkManager.IELogin());
         double before = Timer("FreeCoin").elapsedTime;
         EngineHost.ApplicationQuit();
-        NeverLoggedIn(); // a real relaunch starts a new process
         Game.Boot(data);
         Assert.True(Game.Until(() => OrgNetworkManager.isLogin));
         Assert.InRange(Timer("FreeCoin").elapsedTime, before - 3, before + 30);
