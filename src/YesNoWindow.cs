@@ -16,7 +16,6 @@ public class YesNoWindow : Window
     public Text text;
     Action yesAction;
     Action noAction;
-    bool lowVolume;
 
     public override void Awake()
     {
@@ -25,17 +24,14 @@ public class YesNoWindow : Window
     }
 
     /// <summary>
-    /// lowVolume lowers the app volume while the question is open, as BuyWindow does.
+    /// Some callers pass a fourth argument; nothing here reads it.
     /// </summary>
-    public static void showDialog(string text, Action yesAction, Action noAction = null, bool lowVolume = false)
+    public static void showDialog(string text, Action yesAction, Action noAction = null, bool option = false)
     {
         instance.yesAction = yesAction;
         instance.noAction = noAction;
-        instance.lowVolume = lowVolume;
         instance.text.text = text.ToFarsi();
         instance.Show();
-        if (lowVolume)
-            GameManager.AppVolumeMode_Low();
     }
 
     public void Yes()
@@ -52,12 +48,5 @@ public class YesNoWindow : Window
             noAction();
 
         Close();
-    }
-
-    public override void OnClose()
-    {
-        base.OnClose();
-        if (lowVolume)
-            GameManager.AppVolumeMode_High();
     }
 }

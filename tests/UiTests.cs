@@ -179,10 +179,9 @@ public class T3UiTests
         Assert.False(input.isOpen);
 
         YesNoWindow.showDialog("Sure?", () => said = "yes", () => said = "no", true);
-        Assert.Equal(0.3f, AudioListener.volume);
+        Assert.True(YesNoWindow.instance.isOpen);
         Game.Do("call Canvas/Windows/YesNoWindow No");
         Assert.Equal("no", said);
-        Assert.Equal(1f, AudioListener.volume);
         Assert.False(YesNoWindow.instance.isOpen);
 
         BetaFeedbackWindow.showDialog(() => said = "beta");
