@@ -80,6 +80,8 @@ public class OrgRitmSystem : MonoBehaviour
             yield break;
         }
         instance.volume = ritm.masterVolume;
+        // Playing from here on, so Update fades the intro up rather than holding it at zero.
+        end = false;
         // Only lowers the live volume; a quieter start still fades up toward masterVolume.
         if (instance.audioSource.volume > ritm.masterVolume)
             instance.audioSource.volume = ritm.masterVolume;
@@ -105,8 +107,6 @@ public class OrgRitmSystem : MonoBehaviour
             audioSource.Play();
             latencyDetectionFlag = true;
         }
-
-        end = false;
     }
 
     public void End()

@@ -48,7 +48,17 @@ public class PlayShopItemTests
     {
         Game.Boot();
         PlayKit.Offline();
+        Game.Do("call Org Stop");
+        Game.Run(1);
         Page("GoToRitm");
+        var ritm = OrgRitmSystem.instance.audioSource;
+        Game.Do("call " + Display + "/#[0] OnTap");
+        Game.Run(0.3f);
+        Assert.Equal("ritm_pop_start", ritm.clip.name);
+        float rising = ritm.volume;
+        Game.Run(0.3f);
+        Assert.True(ritm.isPlaying && ritm.volume > rising && rising > 0);
+        Assert.InRange(GameManager.instance.audioDelay, 0f, 0.1f);
         Game.Do("call " + Display + "/#[1] OnTap");
         Assert.True(Selected(Tile(1)));
         Page("GoToAcord");
@@ -62,7 +72,6 @@ public class PlayShopItemTests
         Assert.True(OrgMenuManager.instance._orgStopButton.interactable);
 
         Game.Run(4.5f);
-        var ritm = OrgRitmSystem.instance.audioSource;
         var acord = OrgAcordSystem.instance.audioSource;
         Assert.Equal("ritm_68", OrgRitmSystem.instance.current.key);
         Assert.Equal("ritm_68_loop", ritm.clip.name);
