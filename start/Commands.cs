@@ -8,16 +8,18 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 
 public static class Commands
 {
     public const string Help = @"commands:
-  call <object path> <method> [args]  run a method of a component on that object (what a button or event does);
-                                      with a field or property name instead, print its value
+  call <object path> <method> [args]  run a public method of a component on that object (what a button or event
+                                      does); with a field or property name instead, print its value
   touch <x> <y>  |  release            press / move finger 0 at screen pixels (0,0 = bottom left), lift it
   key <KeyCode>                       press a key for one frame (e.g. key Escape)
+  away <seconds>                      leave the app for that long and come back (focus lost, no frames, focus back)
   type <object path> <text>           set an InputField's text (or a Slider/Scrollbar value, a Toggle on/off)
   show <object path>                  print whether it is active, and the texts under it
   list <object path>                  print its children
@@ -95,6 +97,11 @@ quote a path or an argument that has spaces. Commands run one a frame, once the 
             case "touch": EngineHost.Touch(new Vector2(F(path), F(rest))); break;
             case "release": EngineHost.Release(); break;
             case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), path, true)); break;
+            case "away":
+                EngineHost.ApplicationFocus(false);
+                Thread.Sleep(TimeSpan.FromSeconds(F(path)));
+                EngineHost.ApplicationFocus(true);
+                break;
             case "type": Type(SceneKit.Find(path), rest?.Trim('"') ?? ""); break;
             case "show": Show(SceneKit.Find(path)); break;
             case "list":
@@ -111,9 +118,10 @@ quote a path or an argument that has spaces. Commands run one a frame, once the 
 
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-    /// <summary>Invokes the first method so named that takes the given arguments (the rest defaulted), on one of
-    /// the object's components or the GameObject itself; a returned coroutine is started on that component.
-    /// Prints what it returns. Several words may also be one text argument.</summary>
+    /// <summary>Invokes the first public instance method so named that takes the given arguments (the rest
+    /// defaulted), on one of the object's components or the GameObject itself, as a button or event can; not a
+    /// property setter, nor OnBought, which only a paid purchase calls. A returned coroutine is started on that
+    /// component. Prints what it returns. Several words may also be one text argument.</summary>
     static void Call(GameObject go, string name, string[] given)
     {
         if (TryCall(go, name, given) || given.Length > 1 && TryCall(go, name, new[] { string.Join(" ", given) })) return;
@@ -124,19 +132,19 @@ quote a path or an argument that has spaces. Commands run one a frame, once the 
             var p = c.GetType().GetProperty(name, Any);
             if (f != null || p != null) { Log("= " + (f != null ? f.GetValue(c) : p.GetValue(c))); return; }
         }
-        throw new Exception(go.name + " has no method " + name + " taking " + given.Length + " argument(s)");
+        throw new Exception(go.name + " has no method " + name + " that a button or event can run with " + given.Length + " argument(s)");
     }
 
     static bool TryCall(GameObject go, string name, string[] given)
     {
         int n = given.Length;
         foreach (var target in go.GetComponents<Component>().Cast<object>().Append(go))
-            foreach (var mi in target.GetType().GetMethods(Any))
+            foreach (var mi in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
             {
                 var ps = mi.GetParameters();
-                if (mi.Name != name || ps.Length < n || ps.Skip(n).Any(p => !p.HasDefaultValue)) continue;
+                if (mi.Name != name || mi.IsSpecialName || name == "OnBought" || ps.Length < n || ps.Skip(n).Any(p => !p.HasDefaultValue)) continue;
                 var args = ps.Select((p, i) => i < n ? Convert(given[i], p.ParameterType) : p.DefaultValue).ToArray();
-                var r = mi.Invoke(mi.IsStatic ? null : target, args);
+                var r = mi.Invoke(target, args);
                 if (r is IEnumerator e && target is MonoBehaviour mb) mb.StartCoroutine(e);
                 else if (mi.ReturnType != typeof(void)) Log("= " + r);
                 return true;

@@ -146,7 +146,10 @@ public static class GameScene
         Add<MiniProfile>("Canvas/MiniProfile");
 
         var enter = NewPage("EnterPage");
-        Add<Animator>("Canvas/Pages/EnterPage/Logo");
+        // The logo's default state ends with the DeActive event, which turns its Animator off.
+        var logo = Add<Animator>("Canvas/Pages/EnterPage/Logo");
+        logo.SetDefaultState("Show");
+        logo.AddStateEvent("Show", "DeActive");
         Add<AnimatorDeactiveByEvent>("Canvas/Pages/EnterPage/Logo");
         var mainPage = NewPage("MainMenu");
         Hand("Canvas/Pages/MainMenu/tutorial_first", HandTutorial.Type.Tap);
@@ -240,6 +243,7 @@ public static class GameScene
         Add<LineRenderer>("Scene/Rope");
         Add<Rope>("Scene/Rope");
         Add<SpriteRenderer>("Scene/Lamp");
+        Add<AnimMove>("Scene/Lamp");
         Add<PosToAlpha>("Scene/Lamp", l => l.spriteRenderer = l.GetComponent<SpriteRenderer>());
         Add<PosToRot>("Scene/Lamp");
         Add<Constrain>("Scene/Shadow", c => c.parentTransform = Go("Scene/Lamp").transform);

@@ -23,7 +23,8 @@ public class T3SceneHelperTests
         Vector3 cloudsAt = clouds.position, fanAt = fan.localEulerAngles, treeAt = tree.eulerAngles;
         Vector2 waterAt = water.mainTextureOffset;
         Vector3[] ropeAt = Points(rope);
-        lamp.localPosition = new Vector3(1, -1, 0);
+        var lampSprite = Game.Find<SpriteRenderer>("Scene/Lamp");
+        float alphaAt = lampSprite.color.a, tiltAt = lamp.localEulerAngles.z;
         GameManager.instance.audioDelay = 0.25f;
         Game.Run(1);
 
@@ -33,8 +34,9 @@ public class T3SceneHelperTests
         Assert.NotEqual(treeAt, tree.eulerAngles);
         Assert.True(rope.positionCount > 10);
         Assert.NotEqual(ropeAt, Points(rope));
-        Assert.Equal(0.4f, Game.Find<SpriteRenderer>("Scene/Lamp").color.a, 3);
-        Assert.Equal(10, lamp.localEulerAngles.z, 2);
+        Assert.True(lampSprite.color.a < alphaAt && lamp.localEulerAngles.z > tiltAt);
+        Assert.Equal(Mathf.Lerp(0.2f, 1, Mathf.InverseLerp(-2, 2, lamp.localPosition.y)), lampSprite.color.a, 3);
+        Assert.Equal(10 * lamp.localPosition.x, lamp.localEulerAngles.z, 0.01);
         Assert.Equal(lamp.position, shadow.position);
         Assert.Equal(0.25f.ToString(), delayText.text);
 
@@ -45,7 +47,6 @@ public class T3SceneHelperTests
         Game.Run(0.1f);
         Assert.Equal(lamp.position + hand.offsetTarget, hand.transform.position);
 
-        Game.Do("call Canvas/Pages/EnterPage/Logo DeActive");
         Assert.False(Game.Find<Animator>("Canvas/Pages/EnterPage/Logo").enabled);
 
         Game.Do("call Scene/AudioDelayTest SetActive true");

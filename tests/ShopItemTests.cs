@@ -140,17 +140,17 @@ public class PlayShopItemTests
     {
         Game.Boot();
         Game.Do("call Canvas OpenPage MainMenu");
-        Game.Do("call Managers EarnCoins 100");
+        GameManager.EarnCoins(100);
         Game.Run(1.2f);
         Assert.Equal(250, GameManager.coins);
         Assert.Equal("250", MiniProfile.instance.coinsText.text);
         Assert.Equal("100", Game.Find<UI_EarnCoinEffect>("Canvas/Effects/EarnCoin").countText.text);
-        Game.Do("call Managers UseCoin 50");
+        GameManager.UseCoin(50);
         Game.Run(1.2f);
         Assert.Equal("200", MiniProfile.instance.coinsText.text);
         Assert.Equal("200", Game.Find<UI_ShopButton>("Canvas/Pages/MainMenu/shopButton").coinsText.text);
 
-        Game.Do("call Managers EarnXp 40");
+        GameManager.EarnXp(40);
         Assert.Equal(3, GameManager.level);
         Assert.Equal(10, GameManager.xp);
         Assert.Equal("سطح 3", MiniProfile.instance.levelText.text);

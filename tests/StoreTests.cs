@@ -35,6 +35,11 @@ public class StoreT2Tests
         Assert.True(Game.Logged("purchase of " + slot + " not completed (unpaid)"));
         Assert.Equal(coins, GameManager.coins);
         Assert.True(ShopWindow.instance.isOpen);
+        // The start's call runs only what a button or event can: not the store's callback, a setter or a static grant.
+        foreach (var refused in new[] { "Canvas/Windows/ShopWindow/containerTransform/#[0] OnBought", "Managers set_noAds true", "Managers EarnCoins 1000", "Managers set_coins 99999" })
+            Assert.Throws<Exception>(() => Game.Do("call " + refused));
+        Assert.Equal(coins, GameManager.coins);
+        Assert.False(GameManager.noAds);
         }
         finally { server.Stop(); }
         Game.Boot(api: server.Url);
@@ -56,7 +61,7 @@ public class StoreT2Tests
         Assert.True(main.noAdsButton.gameObject.activeSelf);
 
         int coins = GameManager.coins;
-        Game.Do("call Canvas/Windows/OfferWindow Show 14");
+        OfferWindow.Show(14);
         var win = OfferWindow.instance;
         var offer = OfferWindow.GetOffer(14);
         Assert.True(win.isOpen);
@@ -101,20 +106,28 @@ public class StoreT2Tests
         Assert.True(MessageWindow.instance.isOpen);
         MessageWindow.instance.Close();
 
+        // The follow pays only when the player comes back after more than 5 s away.
         Game.Do("call Canvas/Windows/FreeCoinWindow/Instagram Tap");
+        Game.Do("away 1");
         Game.Run(0.5f);
         Assert.True(Game.Logged("OpenURL: https://instagram.com/online.org.app"));
         Assert.True(MessageWindow.instance.isOpen);
         Assert.False(SaveSystem.GetBool("InstaFollow", false));
+        MessageWindow.instance.Close();
+        Game.Do("call Canvas/Windows/FreeCoinWindow/Instagram Tap");
+        Game.Do("away 6");
+        Game.Run(0.5f);
+        Assert.True(SaveSystem.GetBool("InstaFollow", false));
+        Assert.Equal(coins + 90, GameManager.coins);
         Game.Do("call Canvas/Windows/FreeCoinWindow/Link Tap");
         Assert.True(Game.Logged("OpenURL: https://cafebazaar.ir/app/com.dalsavel.onlineOrg"));
-        Assert.Equal(coins + 40, GameManager.coins);
+        Assert.Equal(coins + 90, GameManager.coins);
         FreeCoinWindow.instance.Close();
         var badge = Game.Find<UIBadge>("Canvas/Pages/MainMenu/freeCoinBadge");
-        Assert.Equal("2", badge.text.text);
+        Assert.Equal("1", badge.text.text);
 
         Game.Do("call Canvas/Pages/Game OnTapFreeVideo");
-        Assert.Equal(coins + 80, GameManager.coins);
+        Assert.Equal(coins + 130, GameManager.coins);
         Game.Do("call Canvas/Pages/Game ShowTvAd");
         Assert.True(TvAdWindow.instance.isOpen);
         Assert.Equal("تبلیغ نمونه".ToFarsi(), TvAdWindow.instance.titleAdText.text);

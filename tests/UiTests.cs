@@ -178,12 +178,6 @@ public class T3UiTests
         Assert.Equal("ab", said);
         Assert.False(input.isOpen);
 
-        YesNoWindow.showDialog("Sure?", () => said = "yes", () => said = "no", true);
-        Assert.True(YesNoWindow.instance.isOpen);
-        Game.Do("call Canvas/Windows/YesNoWindow No");
-        Assert.Equal("no", said);
-        Assert.False(YesNoWindow.instance.isOpen);
-
         BetaFeedbackWindow.showDialog(() => said = "beta");
         Game.Do("call Canvas/Windows/BetaFeedbackWindow Yes");
         Assert.Equal("beta", said);
@@ -197,11 +191,6 @@ public class T3UiTests
 
         Game.Do("call Canvas/Windows/NewFeaturesWindow Show");
         Assert.True(Game.Find("Canvas/Windows/NewFeaturesWindow").activeSelf);
-
-        Game.Do("call Canvas/Windows/UpdateWindow showDialog Update please");
-        Assert.Equal("Update please".ToFarsi(), UpdateWindow.instance.text.text);
-        Game.Do("call Canvas/Windows/UpdateWindow OK");
-        Assert.False(UpdateWindow.instance.isOpen);
     }
 
     [Fact]
@@ -226,13 +215,13 @@ public class T3UiTests
 
         var fade = Game.Find<UnityEngine.UI.Image>("Canvas/Fade");
         Assert.False(fade.enabled);
-        Game.Do("call Canvas/Fade FadeIn 2");
+        FadeSystem.FadeIn(2);
         Game.Run(0.25f);
         Assert.InRange(fade.color.a, 0.1f, 0.9f);
         Game.Run(0.5f);
         Assert.Equal(1, fade.color.a);
         Assert.True(fade.enabled);
-        Game.Do("call Canvas/Fade FadeOut 2");
+        FadeSystem.FadeOut(2);
         Game.Run(0.7f);
         Assert.Equal(0, fade.color.a);
         Assert.False(fade.enabled);

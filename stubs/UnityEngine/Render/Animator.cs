@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Animator): no animation; parameters and the played state are kept, and
-// a state given an event with AddStateEvent sends that message to its GameObject when the state plays.
+// a state given an event with AddStateEvent sends that message to its GameObject when the state plays. The default
+// state, if one is set, plays each time the Animator is enabled.
 using System;
 using System.Collections.Generic;
 
@@ -10,8 +11,10 @@ namespace UnityEngine
         [Serializable]
         public class StateEvent { public string state, method; public float delay; }
 
-        // The state events stand for the controller asset, so clones keep them; parameters and state are runtime.
+        // The state events and the default state stand for the controller asset, so clones keep them; parameters and
+        // state are runtime.
         [SerializeField] List<StateEvent> m_StateEvents = new List<StateEvent>();
+        [SerializeField] string m_DefaultState;
         [NonSerialized] readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
         [NonSerialized] readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         [NonSerialized] string m_State;
@@ -21,6 +24,9 @@ namespace UnityEngine
         /// <summary>Gives a state an animation event: playing it sends method to this GameObject after delay seconds (0 = next frame).</summary>
         public void AddStateEvent(string state, string method, float delay = 0f)
             => m_StateEvents.Add(new StateEvent { state = state, method = method, delay = delay });
+
+        /// <summary>Sets the controller's default state, which plays when the Animator is enabled.</summary>
+        public void SetDefaultState(string state) => m_DefaultState = state;
 
         public void SetTrigger(string name) => m_Bools[name] = true;
         public void SetBool(string name, bool value) => m_Bools[name] = value;
@@ -48,7 +54,8 @@ namespace UnityEngine
             }
         }
 
-        // As in Unity, a disabled or deactivated Animator drops its state.
+        // As in Unity, an enabled Animator starts in its default state, and a disabled or deactivated one drops its state.
+        void OnEnable() { if (m_DefaultState != null) Enter(m_DefaultState); }
         void OnDisable() { m_State = null; }
     }
 }
