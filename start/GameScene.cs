@@ -97,7 +97,6 @@ public static class GameScene
                 key.keyId = k;
                 key.midiNumber = n + 6; // MIDI note n + 47 (C3 = 48), less the 41 that LoadMidiText takes off
                 key.type = "0010100101010"[k] == '1' ? OrgKey.Type.Black : OrgKey.Type.White;
-                key.frequency = 440f * Mathf.Pow(2, (n + 47 - 69) / 12f);
             });
         }
         Add<SpriteRenderer>("Org/Recorder/_RecoredrNoteSample");

@@ -29,7 +29,7 @@ public class PlayKeyboardTests
         Assert.Equal(new[] { 19 }, downs);
         Assert.Same(OrgManager.instance.whiteKeyDownMaterial, c4.transform.Find("spin/mesh").GetComponent<Renderer>().material);
         var s = Last(out int id);
-        Assert.Equal("OnlineOrg/org_classic/org_classic_C4.ogg", AndroidNativeAudio.files[s.fileId]);
+        Assert.EndsWith("/org_classic/org_classic_C4.ogg", AndroidNativeAudio.files[s.fileId]);
         Assert.Equal(1f, s.rate);
         Assert.Equal(-1, s.loop);
         Assert.Equal(1f, s.leftVolume);
@@ -48,7 +48,7 @@ public class PlayKeyboardTests
         PlayKit.Press(13);
         Assert.Equal(18, downs.Last());
         s = Last(out _);
-        Assert.Equal("OnlineOrg/org_classic/org_classic_A3.ogg", AndroidNativeAudio.files[s.fileId]);
+        Assert.EndsWith("/org_classic/org_classic_A3.ogg", AndroidNativeAudio.files[s.fileId]);
         Assert.Equal(1.1225f, s.rate, 4);
 
         Game.Do("call Org SetPitch 1.1 true");

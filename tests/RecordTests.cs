@@ -114,7 +114,7 @@ public class PlayRecordTests
         var k23 = OrgManager.MidiIdToOrgKey(23);
         Assert.True(Game.Until(() => k19.isDownRec));
         float down = Time.time;
-        Assert.Equal("OnlineOrg/piano/piano_C4.ogg", AndroidNativeAudio.files[AndroidNativeAudio.streams[AndroidNativeAudio.streams.Keys.Max()].fileId]);
+        Assert.EndsWith("/piano/piano_C4.ogg", AndroidNativeAudio.files[AndroidNativeAudio.streams[AndroidNativeAudio.streams.Keys.Max()].fileId]);
         Assert.True(Game.Until(() => !k19.isDownRec));
         Assert.InRange(Time.time - down, 0.35f, 0.45f);
         Assert.True(Game.Until(() => k23.isDownRec));

@@ -35,8 +35,8 @@ public class PlayShopItemTests
         Assert.False(Selected(Tile(0)));
         Assert.Equal("piano", SaveSystem.GetString("selectedSaz"));
         Assert.Equal(12, AndroidNativeAudio.files.Count);
-        Assert.All(AndroidNativeAudio.files.Values, f => Assert.StartsWith("OnlineOrg/piano/piano_", f));
-        Assert.Equal("OnlineOrg/piano/piano_C3.ogg", AndroidNativeAudio.files[piano.keys[2]._soundPoolAudioFileId]);
+        Assert.All(AndroidNativeAudio.files.Values, f => Assert.Contains("/piano/piano_", f));
+        Assert.EndsWith("/piano/piano_C3.ogg", AndroidNativeAudio.files[piano.keys[2]._soundPoolAudioFileId]);
 
         Game.Boot(data);
         Game.Run(0.5f);

@@ -110,7 +110,7 @@ public class StoreT2Tests
         Game.Do("call Canvas/Windows/FreeCoinWindow/Instagram Tap");
         Game.Do("away 1");
         Game.Run(0.5f);
-        Assert.True(Game.Logged("OpenURL: https://instagram.com/online.org.app"));
+        Assert.True(Game.Logged("OpenURL: https://example.com/follow"));
         Assert.True(MessageWindow.instance.isOpen);
         Assert.False(SaveSystem.GetBool("InstaFollow", false));
         MessageWindow.instance.Close();
@@ -120,7 +120,7 @@ public class StoreT2Tests
         Assert.True(SaveSystem.GetBool("InstaFollow", false));
         Assert.Equal(coins + 90, GameManager.coins);
         Game.Do("call Canvas/Windows/FreeCoinWindow/Link Tap");
-        Assert.True(Game.Logged("OpenURL: https://cafebazaar.ir/app/com.dalsavel.onlineOrg"));
+        Assert.True(Game.Logged("OpenURL: https://example.com/app"));
         Assert.Equal(coins + 90, GameManager.coins);
         FreeCoinWindow.instance.Close();
         var badge = Game.Find<UIBadge>("Canvas/Pages/MainMenu/freeCoinBadge");

@@ -214,8 +214,10 @@ public class GameServer
                     ["status"] = "ok",
                     ["profile"] = new JObject
                     {
+                        // Profile.Pars reads level, followers and following and throws without them; the server
+                        // keeps none of them, so it answers the starting values.
                         ["id"] = who.id.ToString(), ["nickname"] = who.nickname, ["avatar"] = who.avatar,
-                        ["level"] = 1, ["followers"] = 0, ["following"] = 0, ["publicObject"] = "{}"
+                        ["level"] = 1, ["followers"] = 0, ["following"] = 0
                     }
                 };
             case "GetShop":

@@ -24,14 +24,14 @@ public static class BillingStandIn
 
 public class Bobardo_Product
 {
-    public enum ProductType { Consumable, NonConsumable }
+    public enum ProductType { Consumable }
     public string productId;
     public ProductType type;
 }
 
 public class Product
 {
-    public enum ProductType { InApp, Subscription }
+    public enum ProductType { InApp }
     public string productId;
     public ProductType type;
 }

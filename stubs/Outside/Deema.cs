@@ -44,7 +44,7 @@ namespace Deema
             return this;
         }
 
-        public VideoBuilder SetDialogConfig(DialogConfig config) { video.dialogConfig = config; return this; }
+        public VideoBuilder SetDialogConfig(DialogConfig config) { return this; }
         public VideoBuilder SetPreloadDisabled(bool disabled) { video.preloadDisabled = disabled; return this; }
 
         public Video Build()
@@ -58,7 +58,6 @@ namespace Deema
     public class Video
     {
         internal string placementId;
-        internal DialogConfig dialogConfig;
         internal bool preloadDisabled;
         internal Action<string> onComplete;
         internal Action<DeemaError> onError;

@@ -23,7 +23,6 @@ namespace SimpleJSON
         public JSONNode this[int index]
         {
             get { return new JSONNode(token is JArray a && index >= 0 && index < a.Count ? a[index] : null); }
-            set { ((JArray)token)[index] = value?.token; }
         }
 
         public int Count { get { return token is JContainer c ? c.Count : 0; } }

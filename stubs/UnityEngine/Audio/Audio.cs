@@ -9,14 +9,12 @@ namespace UnityEngine
     /// <summary>A blank clip: a name and a length. Made with AudioClip.Create(name, lengthSamples, channels, frequency, stream).</summary>
     public sealed class AudioClip : Object
     {
-        [SerializeField] int m_Samples, m_Channels = 1, m_Frequency = 44100;
-        public int samples => m_Samples;
-        public int channels => m_Channels;
+        [SerializeField] int m_Samples, m_Frequency = 44100;
         public int frequency => m_Frequency;
         public float length => m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+            => new AudioClip { name = name, m_Samples = lengthSamples, m_Frequency = frequency };
     }
 
     public class AudioSource : Behaviour
@@ -89,7 +87,6 @@ namespace UnityEngine.Audio
     {
         [NonSerialized] readonly Dictionary<string, float> m_Values = new Dictionary<string, float>();
         public bool SetFloat(string name, float value) { m_Values[name] = value; return true; }
-        public bool GetFloat(string name, out float value) => m_Values.TryGetValue(name, out value);
     }
 
     public class AudioMixerGroup : Object { }

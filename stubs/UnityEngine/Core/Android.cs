@@ -1,14 +1,11 @@
 // Stand-in for the Unity engine (AndroidJavaClass, AndroidJavaObject): present for the Android-only branch, which never runs here.
-using System;
-
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public AndroidJavaObject(string className, params object[] args) { }
         public void Call(string methodName, params object[] args) { }
         public T GetStatic<T>(string fieldName) => default;
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

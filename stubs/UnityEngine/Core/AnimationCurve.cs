@@ -16,13 +16,12 @@ namespace UnityEngine
     {
         public Keyframe[] m_Keys = new Keyframe[0];
         public AnimationCurve() { }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-        public Keyframe[] keys
+        public AnimationCurve(params Keyframe[] keys)
         {
-            get => (Keyframe[])m_Keys.Clone();
-            set { var l = new List<Keyframe>(value ?? new Keyframe[0]); l.Sort((a, b) => a.time.CompareTo(b.time)); m_Keys = l.ToArray(); }
+            var l = new List<Keyframe>(keys);
+            l.Sort((a, b) => a.time.CompareTo(b.time));
+            m_Keys = l.ToArray();
         }
-        public int length => m_Keys.Length;
         public float Evaluate(float time)
         {
             var k = m_Keys;

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, (Vector3 pos, Quaternion rot)? place)
+        internal static Object Instantiate(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is ScriptableObject || !(original is GameObject || original is Component))
@@ -28,9 +28,7 @@ namespace UnityEngine
                 root = CloneTree(srcGo, map, pairs);
                 root.name = srcGo.name + "(Clone)";
                 foreach (var (s, d) in pairs) Serializer.Copy(s, d, x => map.TryGetValue(x, out var m) ? m : x);
-                var t = root.m_Transform;
-                if (place != null) { t.m_LocalPosition = place.Value.pos; t.m_LocalRotation = place.Value.rot; }
-                if (parent != null) t.SetParent(parent, worldStays || place != null);
+                if (parent != null) root.m_Transform.SetParent(parent, false);
                 foreach (var (s, d) in pairs) if (!(d is Transform) && d.m_GameObject.activeInHierarchy) wake.Add(d);
             }
             finally { Engine.deferred = outer; }
@@ -69,7 +67,7 @@ namespace UnityEngine
             if (s is RectTransform sr)
             {
                 var r = Transform.MakeRect(dst);
-                r.m_AnchorMin = sr.m_AnchorMin; r.m_AnchorMax = sr.m_AnchorMax; r.m_Pivot = sr.m_Pivot; r.m_SizeDelta = sr.m_SizeDelta;
+                r.m_SizeDelta = sr.m_SizeDelta;
             }
             var t = dst.m_Transform;
             t.m_LocalPosition = s.m_LocalPosition; t.m_LocalRotation = s.m_LocalRotation; t.m_LocalScale = s.m_LocalScale;

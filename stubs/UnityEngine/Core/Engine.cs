@@ -167,7 +167,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { m_Owner = mb, m_Routine = routine };
+            var co = new Coroutine { m_Owner = mb };
             co.m_Stack.Push(routine);
             coroutines.Add(co);
             Advance(co);

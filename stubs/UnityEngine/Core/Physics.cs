@@ -8,13 +8,10 @@ namespace UnityEngine
     {
         public Vector3 origin, direction;
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float d) => origin + direction * d;
     }
 
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform => collider != null ? collider.transform : null;
     }
@@ -23,7 +20,6 @@ namespace UnityEngine
     public struct LayerMask
     {
         [SerializeField] int m_Mask;
-        public int value { get => m_Mask; set => m_Mask = value; }
         public static implicit operator int(LayerMask m) => m.m_Mask;
         public static implicit operator LayerMask(int v) => new LayerMask { m_Mask = v };
     }
@@ -31,8 +27,7 @@ namespace UnityEngine
     public class Collider : Component
     {
         [SerializeField] bool m_Enabled = true;
-        public bool isTrigger;
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public bool enabled => m_Enabled;
         internal override bool IsEnabled => m_Enabled;
     }
 
@@ -44,9 +39,6 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
         // Nearest enabled BoxCollider on an active object in the mask; boxes are axis-aligned (rotation ignored).
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
@@ -63,7 +55,7 @@ namespace UnityEngine
                 if (Slab(ray, ctr, new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)) * 0.5f, out float d) && d <= best)
                 {
                     best = d; found = true;
-                    hitInfo = new RaycastHit { collider = b, distance = d, point = ray.GetPoint(d) };
+                    hitInfo = new RaycastHit { collider = b };
                 }
             }
             return found;
@@ -88,21 +80,9 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
+        public float nearClipPlane = 0.3f;
 
-        public static Camera main
-        {
-            get
-            {
-                Camera first = null;
-                foreach (var c in Engine.components)
-                    if (c is Camera cam && !cam.m_Destroyed && cam.enabled && cam.gameObject.activeInHierarchy)
-                    { if (cam.gameObject.tag == "MainCamera") return cam; first = first ?? cam; }
-                return first;
-            }
-        }
         public float aspect => (float)Screen.width / Screen.height;
 
         // Screen pixels to world through the orthographic box; the camera's rotation turns screen right/up/depth.
@@ -112,12 +92,6 @@ namespace UnityEngine
             float y = (p.y / Screen.height - 0.5f) * 2f * orthographicSize;
             var t = transform;
             return t.position + t.rotation * new Vector3(x, y, p.z);
-        }
-        public Vector3 WorldToScreenPoint(Vector3 w)
-        {
-            var t = transform;
-            var l = Quaternion.Inverse(t.rotation) * (w - t.position);
-            return new Vector3((l.x / (2f * orthographicSize * aspect) + 0.5f) * Screen.width, (l.y / (2f * orthographicSize) + 0.5f) * Screen.height, l.z);
         }
         public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), transform.rotation * Vector3.forward);
     }

@@ -4,18 +4,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         internal static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
         internal static string pending;
-        static Scene s_Active;
 
-        public static Scene GetActiveScene() => s_Active;
         public static void LoadScene(string sceneName)
         {
             if (scenes.FindIndex(s => s.name == sceneName) < 0) { Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings."); return; }
@@ -29,10 +22,9 @@ namespace UnityEngine.SceneManagement
             string name = pending; pending = null;
             foreach (var go in Engine.roots.ToArray()) if (!go.m_DontDestroy) Engine.DestroyNow(go);
             int index = scenes.FindIndex(s => s.name == name);
-            s_Active = new Scene { name = name };
             EngineHost.Build(scenes[index].build);
         }
 
-        internal static void Reset() { scenes.Clear(); pending = null; s_Active = default; }
+        internal static void Reset() { scenes.Clear(); pending = null; }
     }
 }

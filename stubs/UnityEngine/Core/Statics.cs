@@ -40,8 +40,8 @@ namespace UnityEngine
         public static string persistentDataPath { get { Directory.CreateDirectory(s_Persistent); return s_Persistent; } set { s_Persistent = value; PlayerPrefs.Unload(); } }
         public static string temporaryCachePath { get { Directory.CreateDirectory(s_Cache); return s_Cache; } set => s_Cache = value; }
         public static string version { get; set; } = "1.0";
-        public static string identifier { get; set; } = "com.example.organ";
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        public static string identifier { get; } = "com.example.organ";
+        public static RuntimePlatform platform { get; } = RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate { get; set; } = 60;
         public static void OpenURL(string url) => EngineHost.log?.Invoke("OpenURL: " + url);
         public static void Quit() { EngineHost.log?.Invoke("Application.Quit"); EngineHost.quitRequested = true; }
@@ -49,8 +49,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1280;
-        public static int height { get; set; } = 720;
+        public static int width { get; } = 1280;
+        public static int height { get; } = 720;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
@@ -58,7 +58,7 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static string deviceUniqueIdentifier { get; set; } = "standin-device-0001";
+        public static string deviceUniqueIdentifier { get; } = "standin-device-0001";
     }
 
     // Kept as "key<TAB>type<TAB>value" lines in persistentDataPath/PlayerPrefs.txt, written on every change.

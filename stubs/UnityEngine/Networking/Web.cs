@@ -91,7 +91,6 @@ namespace UnityEngine.Networking
         public bool isDone => m_Ex != null && m_Ex.done;
         public bool isNetworkError => isDone && m_Ex.networkError;
         public bool isHttpError => isDone && !m_Ex.networkError && m_Ex.code >= 400;
-        public long responseCode => isDone ? m_Ex.code : 0;
         public string error => isNetworkError ? m_Ex.error : isHttpError ? "HTTP/1.1 " + m_Ex.code + " " + m_Ex.reason : null;
         public void Dispose() { }
     }
@@ -103,7 +102,6 @@ namespace UnityEngine
     public class WWW : IEnumerator, IDisposable
     {
         readonly WebExchange m_Ex;
-        public WWW(string url) { m_Ex = WebExchange.Start("GET", url, null, 0); }
         public WWW(string url, WWWForm form) { m_Ex = WebExchange.Start("POST", url, form, 0); }
 
         public bool isDone => m_Ex.done;

@@ -7,7 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
     [Serializable]
@@ -38,25 +37,9 @@ namespace UnityEngine.Events
         }
     }
 
+    /// <summary>A field type only: nothing adds to or invokes one.</summary>
     [Serializable]
-    public class UnityEvent
-    {
-        [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
-        [NonSerialized] List<UnityAction> m_Calls;
-        List<UnityAction> calls => m_Calls ??= new List<UnityAction>();
-
-        public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
-        /// <summary>Adds a call like one set in the inspector (cloned with the object, target remapped).</summary>
-        public void AddPersistentListener(Object target, string methodName) => m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
-
-        public void Invoke()
-        {
-            foreach (var p in m_PersistentCalls.ToArray()) p.Invoke(Array.Empty<object>());
-            foreach (var c in calls.ToArray()) c();
-        }
-    }
+    public class UnityEvent { }
 
     [Serializable]
     public class UnityEvent<T0>
@@ -66,8 +49,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0>> calls => m_Calls ??= new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         /// <summary>Adds a call like one set in the inspector; the method may take the value or nothing.</summary>
         public void AddPersistentListener(Object target, string methodName) => m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
 

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.UI Selectable, Button, Toggle, Slider, Scrollbar, InputField, ScrollRect):
-// no input of their own; the driver "clicks" by invoking onClick. A value set on a Toggle, Slider, Scrollbar or
-// InputField raises onValueChanged when it changes, as in Unity.
+// no input of their own; a button's click is its method run directly (the start's call command). A value set on a
+// Toggle, Slider, Scrollbar or InputField raises onValueChanged when it changes, as in Unity.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -9,32 +9,15 @@ namespace UnityEngine.UI
     {
         [SerializeField] bool m_Interactable = true;
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-
-        /// <summary>Active and enabled.</summary>
-        public bool IsActive() => isActiveAndEnabled;
-
-        /// <summary>interactable, and no enabled CanvasGroup on this object or a parent turns interaction off.</summary>
-        public bool IsInteractable()
-        {
-            if (!m_Interactable) return false;
-            for (var t = transform; t != null; t = t.parent)
-                foreach (var g in t.GetComponents<CanvasGroup>())
-                    if (g.enabled && !g.interactable) return false;
-            return true;
-        }
     }
 
-    public class Button : Selectable
-    {
-        [SerializeField] UnityEvent m_OnClick = new UnityEvent();
-        public UnityEvent onClick { get => m_OnClick; set => m_OnClick = value; }
-    }
+    public class Button : Selectable { }
 
     public class Toggle : Selectable
     {
         [SerializeField] bool m_IsOn = true;
         [SerializeField] UnityEvent<bool> m_OnValueChanged = new UnityEvent<bool>();
-        public UnityEvent<bool> onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public UnityEvent<bool> onValueChanged => m_OnValueChanged;
         public bool isOn
         {
             get => m_IsOn;
@@ -48,9 +31,7 @@ namespace UnityEngine.UI
         [SerializeField] float m_MaxValue = 1f;
         [SerializeField] float m_Value;
         [SerializeField] UnityEvent<float> m_OnValueChanged = new UnityEvent<float>();
-        public UnityEvent<float> onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public float minValue { get => m_MinValue; set => m_MinValue = value; }
-        public float maxValue { get => m_MaxValue; set => m_MaxValue = value; }
+        public UnityEvent<float> onValueChanged => m_OnValueChanged;
         public float value
         {
             get => m_Value;
@@ -68,7 +49,7 @@ namespace UnityEngine.UI
         [SerializeField] float m_Value;
         [SerializeField] float m_Size = 0.2f;
         [SerializeField] UnityEvent<float> m_OnValueChanged = new UnityEvent<float>();
-        public UnityEvent<float> onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public UnityEvent<float> onValueChanged => m_OnValueChanged;
         public float size { get => m_Size; set => m_Size = Mathf.Clamp01(value); }
         public float value
         {
@@ -86,7 +67,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] string m_Text = "";
         [SerializeField] UnityEvent<string> m_OnValueChanged = new UnityEvent<string>();
-        public UnityEvent<string> onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public UnityEvent<string> onValueChanged => m_OnValueChanged;
         public string text
         {
             get => m_Text;
