@@ -52,7 +52,9 @@ quote a path or an argument that has spaces. Commands run one a frame, once the 
         Watch(canvas);
         if (DateTime.Now < waitUntil || !queue.TryDequeue(out var line)) return;
         try { Run(line); }
-        catch (Exception e) { Log("! " + line + ": " + (e is TargetInvocationException ? e.InnerException : e)); }
+        // An error in the game's own code shows in full; the command's own refusal is one plain line.
+        catch (TargetInvocationException e) { Log("! " + line + ": " + e.InnerException); }
+        catch (Exception e) { Log("! " + line + ": " + e.Message); }
     }
 
     // Toasts as they show, windows and pages as they open or close, keys as they go down and up.
