@@ -12,7 +12,7 @@ namespace UnityEngine
         internal static readonly List<Component> components = new List<Component>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
-        internal static readonly List<(Object obj, float time)> destroys = new List<(Object, float)>();
+        internal static readonly List<Object> destroys = new List<Object>();
         internal static List<Component> deferred; // Awake queue while a scene is being built
         internal static int frameCount;
         internal static bool inStep, inFixed;
@@ -108,10 +108,11 @@ namespace UnityEngine
         }
 
         // ---- destroy ----
-        internal static void Destroy(Object o, float t)
+        // As in Unity, the object goes at the end of the frame.
+        internal static void Destroy(Object o)
         {
             if (o is null || o.m_Destroyed) return;
-            destroys.Add((o, Time.time + t));
+            destroys.Add(o);
         }
 
         internal static void DestroyNow(Object o)
@@ -283,8 +284,7 @@ namespace UnityEngine
 
         internal static void EndOfFrame()
         {
-            foreach (var d in destroys.ToArray())
-                if (d.time <= Time.time) { destroys.Remove(d); DestroyNow(d.obj); }
+            foreach (var d in destroys.ToArray()) { destroys.Remove(d); DestroyNow(d); }
             components.RemoveAll(c => c.m_Destroyed);
             SceneManagement.SceneManager.RunPending();
         }
