@@ -25,13 +25,17 @@ public class DPSLIB : MonoBehaviour
 			timer = 0;
 		}
 
-		// The timer adds time only while playback has not moved past sample 0.
+		// The timer adds time only while playback has not moved past sample 0, and the result is
+		// logged once, when it moves.
 		if(cc && source.timeSamples<=0)
 		{
 			timer+= Time.deltaTime;
 		}
-		else
-		Debug.Log(timer);
+		else if(cc)
+		{
+			cc = false;
+			Debug.Log(timer);
+		}
 			
 	}
 }

@@ -79,15 +79,17 @@ public class GameManager : MonoBehaviour
 
     CreateRetentionNotifs();
 
-    // float.Parse(Application.version) throws on versions like "1.2.3" and depends on the device
-    // culture. Only returning players (level > 1) see new features.
-    if (level > 1 && SaveSystem.GetFloat("lastVersion", 0) < float.Parse(Application.version))
+    // The version is read as major.minor in the invariant culture, so "1.2.3" counts as 1.2 on
+    // any device. Only returning players (level > 1) see new features.
+    string[] versionParts = Application.version.Split('.');
+    float version = float.Parse(versionParts.Length > 1 ? versionParts[0] + "." + versionParts[1] : versionParts[0], System.Globalization.CultureInfo.InvariantCulture);
+    if (level > 1 && SaveSystem.GetFloat("lastVersion", 0) < version)
     {
       NewFeaturesWindow.instance.Show();
     }
 
     // The version is stored after the check, so the window shows once per version raise.
-    SaveSystem.SetFloat("lastVersion", float.Parse(Application.version));
+    SaveSystem.SetFloat("lastVersion", version);
     SaveSystem.Save();
   }
 

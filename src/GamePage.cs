@@ -40,6 +40,7 @@ public class GamePage : MonoBehaviour
     // A new delegate wrapping the same method still unsubscribes, because delegate equality
     // compares target and method.
     OrgRecordManager.P.onKeyDown -= new OrgRecordManager.ORG_KEY_PRESS_INT_EVENT(_earnExByKeydown);
+    OrgRecordManager.P.onStopRecord -= new OrgRecordManager.ORG_KEY_PRESS_VOID_EVENT(OnEndRecord);
     OrgMenuManager.instance.onOpenOrgPage -= onOpenOrgPage;
     OrgRecordManager.P.onKeyDown -= new OrgRecordManager.ORG_KEY_PRESS_INT_EVENT(CountKeyDown);
     OrgRecordManager.P.onKeyUp -= new OrgRecordManager.ORG_KEY_PRESS_INT_EVENT(OnKeyUp);
@@ -61,10 +62,12 @@ public class GamePage : MonoBehaviour
     if (!a.done)
       OrgRitmSystem.Play(firstTutroialRitm);
 
-    // Keydown counting for the first-touch tutorial is hooked only while that tutorial is pending;
-    // OnKeyUp removes it after 5 presses.
+    // Keydown counting for the first-touch tutorial is hooked only while that tutorial is pending,
+    // once however often the page opens; OnKeyUp removes it after 5 presses.
     if (!b.done)
     {
+      OrgRecordManager.P.onKeyDown -= new OrgRecordManager.ORG_KEY_PRESS_INT_EVENT(CountKeyDown);
+      OrgRecordManager.P.onKeyUp -= new OrgRecordManager.ORG_KEY_PRESS_INT_EVENT(OnKeyUp);
       OrgRecordManager.P.onKeyDown += new OrgRecordManager.ORG_KEY_PRESS_INT_EVENT(CountKeyDown);
       OrgRecordManager.P.onKeyUp += new OrgRecordManager.ORG_KEY_PRESS_INT_EVENT(OnKeyUp);
       swipeTutorialObj.SetActive(true);

@@ -43,9 +43,9 @@ public class KeyboardTouchManager : MonoBehaviour {
             {
                 if (Physics.Raycast(ray, out hit, 40, _layers))
                 {
-                     // The loop index, not fingerId, is sent, and it can shift between frames when
+                     // The fingerId is sent, not the loop index, which shifts between frames when
                      // other fingers lift.
-                     hit.transform.SendMessage("C_TouchDown", i, SendMessageOptions.DontRequireReceiver);
+                     hit.transform.SendMessage("C_TouchDown", touch.fingerId, SendMessageOptions.DontRequireReceiver);
                 }
             }
 
@@ -53,11 +53,11 @@ public class KeyboardTouchManager : MonoBehaviour {
             {
                 if (Physics.Raycast(ray, out hit, 40, _layers))
                 {
-                    hit.transform.SendMessage("C_TouchOutSide", i, SendMessageOptions.DontRequireReceiver);
+                    hit.transform.SendMessage("C_TouchOutSide", touch.fingerId, SendMessageOptions.DontRequireReceiver);
                 }
 
-                // Every key gets OnTouchUp for this index, whether or not the ray hit anything.
-                _root.BroadcastMessage("OnTouchUp", i, SendMessageOptions.DontRequireReceiver);
+                // Every key gets OnTouchUp for this finger, whether or not the ray hit anything.
+                _root.BroadcastMessage("OnTouchUp", touch.fingerId, SendMessageOptions.DontRequireReceiver);
             }
 
             if (touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary)
@@ -66,7 +66,7 @@ public class KeyboardTouchManager : MonoBehaviour {
                 {
                     if (Physics.Raycast(ray, out hit, 40, _layers))
                     {
-                        hit.transform.SendMessage("C_TouchInSide", i, SendMessageOptions.DontRequireReceiver);
+                        hit.transform.SendMessage("C_TouchInSide", touch.fingerId, SendMessageOptions.DontRequireReceiver);
                     }
                 }
             }

@@ -97,9 +97,8 @@ public class LikeWindow : Window
         AnalyticsBridge.NewDesignEvent("RateSong:Cancell");
         Close();
 
-        // Cancel also runs onDoneAction; cancellAction is never invoked.
-        if (onDoneAction != null)
-            onDoneAction();
+        if (cancellAction != null)
+            cancellAction();
     }
 
     public override void OnOpen()

@@ -33,10 +33,17 @@ public class MiniProfile : MonoBehaviour
 
         _animator = GetComponent<Animator>();
 
-        // These are static events that are never unsubscribed here.
+        // These are static events, unsubscribed in OnDestroy.
         GameManager.onChangeCoins += OnChangeCoins;
         GameManager.onChangeXp += GameManager_onChangeXp;
         GameManager.onChangeLevel += GameManager_onChangeLevel;
+    }
+
+    void OnDestroy()
+    {
+        GameManager.onChangeCoins -= OnChangeCoins;
+        GameManager.onChangeXp -= GameManager_onChangeXp;
+        GameManager.onChangeLevel -= GameManager_onChangeLevel;
     }
 
     private void GameManager_onChangeLevel(int prev)

@@ -78,8 +78,9 @@ public class OfferWindow : Window
 
         var deffState = UnityEngine.Random.state;
 
-        // The bundle choice uses the Random state from before InitState, so it does not follow the
-        // seed.
+        // The bundle choice and the profiles both follow the seed.
+        UnityEngine.Random.InitState(seed);
+
         if(UnityEngine.Random.Range(0,100) > 50)
         {
             result.SKU = "spOffer_1";
@@ -95,8 +96,6 @@ public class OfferWindow : Window
             result.CurrentPrise = 29500;
         }
 
-
-        UnityEngine.Random.InitState(seed);
 
         var profiles = ValueResources.instance.profiles.Where(i=>!i.IsUnlock()).OrderByDescending(i=> {
             // A ±10 jitter on required level gives a varied but seeded pick; the three are then

@@ -240,8 +240,8 @@ public class OnlinePage : MonoBehaviour
 			jsonType = "NONE";
 		}
 
-		// Rank is 1-based and restarts on every call, so a next page's ranks start at 1 again.
-		int counter = 0;
+		// Rank is 1-based and goes on across pages, so a next page's ranks follow the last page's.
+		int counter = (pageNumber - 1) * perPageNumber;
 		foreach (var item in array)
 		{
 			var i = (JObject)item;
@@ -267,10 +267,11 @@ public class OnlinePage : MonoBehaviour
 			}
 		}
 
-		// Local recordings are appended only on the signed-in player's own profile list, after the
-		// server rows.
+		// Local recordings are appended only on the first page of the signed-in player's own
+		// profile list, after the server rows.
 		if (
-			(profileData != null)
+			(pageNumber == 1)
+			&& (profileData != null)
 			&& (profileData.id == OrgNetworkManager.accountId)
 			&& (type == "ProfileMusics")
 			&& (Directory.Exists(Application.persistentDataPath + "/localSongs")))

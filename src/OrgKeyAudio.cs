@@ -36,6 +36,11 @@ public class OrgKeyAudio : MonoBehaviour
         streamId = -100;
     }
 
+    void OnDestroy()
+    {
+        list.Remove(this);
+    }
+
     void Start()
     {
         audioSourceMainFx = gameObject.AddComponent<AudioSource>();
@@ -159,6 +164,9 @@ public class OrgKeyAudio : MonoBehaviour
                 if (OrgManager.instance.currentProfile.effect.lerpMode)
             {
                 volume_main = Mathf.Lerp(volume_main, 0, Time.deltaTime * OrgManager.instance.currentProfile.effect.closeSpeed);
+                // The lerp only nears zero, so a volume under 0.01 counts as silent and ends the note.
+                if (volume_main < 0.01f)
+                    volume_main = 0;
             }
             else
             {

@@ -44,10 +44,10 @@ public class OrgMenuManager : MonoBehaviour
         _recorderPanel_play_button.gameObject.SetActive(false);
         _recorderPanel_record_button.gameObject.SetActive(true);
         _recorderPanel_record_imageSign.sprite = _recorderPanel_record_spriteSign_record;
-        // The animation starts from 0.13, which is set on the same frame, and its first step comes
-        // a frame later, so the scroll runs from 0.13 toward 0.7.
-        SetKeyboardScroll(0.7f);
+        // 0.13 is set before the animation starts, which reads it as its start value, so the
+        // scroll runs from 0.13 toward 0.7.
         keyboardScrollbar.value = 0.13f;
+        SetKeyboardScroll(0.7f);
     }
 
     public void OnChangeKeycoradScrollbar()

@@ -142,9 +142,9 @@ public class OrgNetworkManager : MonoBehaviour
             // The timeout is in seconds.
             www.timeout = 10;
             yield return www.SendWebRequest();
-            // Only network errors are checked here. An HTTP error status still reaches onDownload
-            // with the response body.
-            if (!www.isNetworkError)
+            // A network error or an HTTP error status goes to the error callback, so an error page
+            // never reaches onDownload as file data.
+            if (!www.isNetworkError && !www.isHttpError)
             {
                 AnalyticsBridge.NewDesignEvent("FileDownload:Success");
 
@@ -332,26 +332,29 @@ public class OrgNetworkManager : MonoBehaviour
                 {
 
 
+                    JObject json = null;
                     try
                     {
-                        JObject json = JObject.Parse(www.downloadHandler.text);
+                        json = JObject.Parse(www.downloadHandler.text);
                         // The response is cached only after it parses as JSON, so a cached entry
                         // always parses. It is written even when useCacheTime is -1.
                         SetCache(cacheKey, www.downloadHandler.text);
-
-                        onSucess?.Invoke(json);
                     }
                     catch (Exception e)
                     {
                         Debug.LogError(e);
                         if (logToast) ToastSystem.Toast("مشکلی پیش آمد.");
-                        onFailed?.Invoke(www.error);
+                        onFailed?.Invoke(www.error ?? e.Message);
                     }
+                    // The success callback runs outside the catch, so its own exception never
+                    // also reports a failure.
+                    if (json != null)
+                        onSucess?.Invoke(json);
 
 
 
                 }
-
+                www.Dispose();
 
             }
             else

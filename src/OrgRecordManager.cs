@@ -867,7 +867,7 @@ public class OrgRecordManager : MonoBehaviour
             //Save in clip
             P.currentClip.events.Add(new RecordClip.Event()
             {
-                time = P._customTimer,
+                time = P.gapTimer == -1 ? 0 : P._customTimer - P.gapTimer,
                 name = "ACT",
                 value = actName
             });
@@ -880,9 +880,9 @@ public class OrgRecordManager : MonoBehaviour
             //Save in clip
             P.currentClip.events.Add(new RecordClip.Event()
             {
-                time = P._customTimer,
+                time = P.gapTimer == -1 ? 0 : P._customTimer - P.gapTimer,
                 name = "PITCH",
-                value = pitch.ToString()
+                value = pitch.ToString(System.Globalization.CultureInfo.InvariantCulture)
             });
         }
     }
@@ -890,9 +890,9 @@ public class OrgRecordManager : MonoBehaviour
     {
         P.currentClip.events.Add(new RecordClip.Event()
         {
-            time = P._customTimer,
+            time = P.gapTimer == -1 ? 0 : P._customTimer - P.gapTimer,
             name = "KEYSCROLL",
-            value = value.ToString()
+            value = value.ToString(System.Globalization.CultureInfo.InvariantCulture)
         });
     }
     #endregion
@@ -994,7 +994,7 @@ public class OrgRecordManager : MonoBehaviour
                 break;
             case "KEYSCROLL":
                 {
-                    OrgMenuManager.instance.SetKeyboardScroll(float.Parse(re._event.value));
+                    OrgMenuManager.instance.SetKeyboardScroll(float.Parse(re._event.value, System.Globalization.CultureInfo.InvariantCulture));
                 }
                 break;
             case "ACT":
@@ -1011,7 +1011,7 @@ public class OrgRecordManager : MonoBehaviour
                 break;
             case "PITCH":
                 {
-                    OrgRitmSystem.instance.SetPitch(float.Parse(re._event.value));
+                    OrgRitmSystem.instance.SetPitch(float.Parse(re._event.value, System.Globalization.CultureInfo.InvariantCulture));
                     break;
                 }
             default:

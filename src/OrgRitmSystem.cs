@@ -41,9 +41,13 @@ public class OrgRitmSystem : MonoBehaviour
                 Mathf.MoveTowards(audioSource.volume, volume, Time.deltaTime);
 
         // Once a fade-out reaches zero the source is stopped, so a silent clip never keeps
-        // running.
+        // running, and a delay still being measured for it starts again at the next play.
         if (audioSource.isPlaying && audioSource.volume == 0)
+        {
             audioSource.Stop();
+            latencyDetectionFlag = false;
+            latencyDetectionTimer = 0;
+        }
         
         //latency detection
         if (latencyDetectionFlag)

@@ -41,6 +41,7 @@ public class ProfileWindow : Window
             root.SetActive(false);
             Show();
             LoadingSystem.Loading(IEShowMyProfile());
+            songButtonText.text = "موسیقی های من".ToFarsi();
         }
     }
 
@@ -96,7 +97,7 @@ public class ProfileWindow : Window
 
         }, s =>
         {
-            Close();
+            CustomClose();
             MessageWindow.showDialog("اینترنت خود را فعال نمایید");
         },
             true,

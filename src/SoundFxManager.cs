@@ -30,12 +30,13 @@ using UnityEngine;
         }
 
         /// <summary>
-        /// The null-conditional check covers only the first line; with no instance, the next line
-        /// throws.
+        /// The main source is stopped only when it is the one to play, so the other effect goes on.
+        /// The null-conditional check covers only that line; with no instance, the next line throws.
         /// </summary>
         public static void PlayFx(AudioClip audioClip, float pitch = 1, float volume = 1)
         {
-            instance?.audioSource.Stop();
+            if (!trackFxIsOld)
+                instance?.audioSource.Stop();
             SaveSystem.SetInt("isPlayFx",1);
             var old = instance.audioSource.transform.GetChild(0).GetComponent<AudioSource>();
             var audioSource = trackFxIsOld?old:instance.audioSource;

@@ -43,7 +43,7 @@ public class ToastSystem : MonoBehaviour
                 time = Time.time;
 
                 var go = Instantiate(sampleUI,parent);
-                parent.SetAsFirstSibling();            
+                go.transform.SetAsFirstSibling();            
                 go.SetActive(true);
                 var item = go.GetComponent<ToastItem>();
                 item.Bind(listData[0]);

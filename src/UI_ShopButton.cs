@@ -8,9 +8,14 @@ public class UI_ShopButton : MonoBehaviour
 
     void Start ()
 	{
-        // Subscribes for coin changes for this object's lifetime.
+        // Subscribes for coin changes for this object's lifetime; OnDestroy unsubscribes.
         GameManager.onChangeCoins += OnChangeCoin;
 	    Refresh();
+    }
+
+    void OnDestroy()
+    {
+        GameManager.onChangeCoins -= OnChangeCoin;
     }
 
     void OnChangeCoin(int prev)
