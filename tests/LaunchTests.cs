@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Unity.Notifications.Android;
@@ -99,6 +100,18 @@ public class PlayLaunchTests
 
             Game.Boot(data, server.Url);
             Assert.False(NewFeaturesWindow.instance.isOpen);
+
+            // A three-part version on a device whose decimal separator is a comma.
+            var culture = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = comma;
+            Application.version = "1.2.3";
+            try { Game.Boot(data, server.Url); }
+            finally { CultureInfo.CurrentCulture = culture; }
+            Assert.True(NewFeaturesWindow.instance.isOpen);
+            Assert.Equal(1.2f, SaveSystem.GetFloat("lastVersion"));
         }
         finally
         {
@@ -110,6 +123,25 @@ public class PlayLaunchTests
 
 public class PlayMenuTests
 {
+    [Fact]
+    public void AppSceneReload_DestroyedKeysAndCoinViewsLeaveTheStaticListsAndEvents()
+    {
+        Game.Boot();
+        Game.Do("call Canvas OpenPage MainMenu");
+        Game.Run(0.5f);
+        var keys = (IList)typeof(OrgKeyAudio).GetField("list", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        var coins = typeof(GameManager).GetField("onChangeCoins", BindingFlags.Static | BindingFlags.NonPublic);
+        int keyCount = keys.Count, listeners = ((Delegate)coins.GetValue(null)).GetInvocationList().Length;
+        UnityEngine.SceneManagement.SceneManager.LoadScene("App");
+        Game.Run(2.5f);
+        Game.Do("call Canvas OpenPage MainMenu");
+        Game.Run(0.5f);
+        Assert.Equal(keyCount, keys.Count);
+        Assert.Equal(listeners, ((Delegate)coins.GetValue(null)).GetInvocationList().Length);
+        GameManager.EarnCoins(5);
+        Assert.Equal(GameManager.coins.ToString(), Game.Find<UI_ShopButton>("Canvas/Pages/MainMenu/shopButton").coinsText.text);
+    }
+
     [Fact]
     public void Menus_OpenPagesOnlineNeedsLevel2EscapeQuitsAndGoesBack()
     {

@@ -199,6 +199,7 @@ public class OnlineT2Tests
         var local = Assert.Single(rows.Skip(10));
         Assert.Equal(OnlinePage.ClipRowData.Type.Offline, local.type);
         Assert.EndsWith(tag, local.offlineData.localFileId);
+        Assert.Equal(rows.Count, OnlineKit.Load(page.GetNextPageData).Count);
 
         page.Close();
         Assert.True(ProfileWindow.instance.gameObject.activeSelf);
@@ -249,6 +250,14 @@ public class OnlineT2Tests
         JToken song = null;
         Assert.True(Game.Until(() => (string)(song = OnlineKit.Clips("GetSearchSongs", "searchText", tag)[0])["rates"] == "1"));
         Assert.Equal(0.8f, float.Parse((string)song["avgRate"], System.Globalization.CultureInfo.InvariantCulture), 3);
+
+        // A file the server no longer has: its error page is neither cached nor played.
+        OnlineKit.Publish(tag + "x", "missing-" + tag);
+        OnlineKit.Search(tag + "x");
+        var gone = OnlineKit.View(0);
+        gone.Play();
+        Assert.True(Game.Until(() => MessageWindow.instance.isOpen));
+        Assert.False(gone.ExistInCache());
     }
 
     [Fact]

@@ -92,6 +92,13 @@ public class PlayRecordTests
         Record(15, 9.8f);
         Assert.True(PlayKit.Toasted("کلیپ های کمتر از 10 ثانیه ضبط نمیشوند"));
         Assert.Equal(0, SongFiles());
+
+        // A pause before the first note is cut from the later events as from the notes.
+        Game.Do("call Org/Recorder Record");
+        Game.Run(2);
+        PlayKit.Press(13);
+        Game.Do("call Org SetPitch 1.1 true");
+        Assert.InRange(R.currentClip.events.Last(e => e.name == "PITCH").time, 0.1f, 0.4f);
     }
 
     [Fact]

@@ -16,6 +16,8 @@ public class T3SceneHelperTests
         var water = Game.Find<MeshRenderer>("Scene/Water").material;
         var fan = Game.Find("Scene/Fan").transform;
         var tree = Game.Find<AnimTools_Tree>("Scene/Tree").body;
+        tree.parent.localEulerAngles = new Vector3(0, 0, 40);
+        float treeTilt = tree.localEulerAngles.z;
         var rope = Game.Find<LineRenderer>("Scene/Rope");
         var lamp = Game.Find("Scene/Lamp").transform;
         var shadow = Game.Find("Scene/Shadow").transform;
@@ -32,6 +34,7 @@ public class T3SceneHelperTests
         Assert.NotEqual(waterAt, water.mainTextureOffset);
         Assert.Equal(90, ((fan.localEulerAngles.z - fanAt.z) % 360 + 360) % 360, 0);
         Assert.NotEqual(treeAt, tree.eulerAngles);
+        Assert.InRange((tree.localEulerAngles.z - treeTilt + 540) % 360 - 180, -4, 4);
         Assert.True(rope.positionCount > 10);
         Assert.NotEqual(ropeAt, Points(rope));
         Assert.True(lampSprite.color.a < alphaAt && lamp.localEulerAngles.z > tiltAt);

@@ -37,6 +37,11 @@ public class PlayShopItemTests
         Assert.Equal(12, AndroidNativeAudio.files.Count);
         Assert.All(AndroidNativeAudio.files.Values, f => Assert.Contains("/piano/piano_", f));
         Assert.EndsWith("/piano/piano_C3.ogg", AndroidNativeAudio.files[piano.keys[2]._soundPoolAudioFileId]);
+        // The piano's release fades by lerp, and the fade still ends its stream.
+        PlayKit.Press(13);
+        int stream = AndroidNativeAudio.streams.Keys.Max();
+        Game.Run(4);
+        Assert.False(AndroidNativeAudio.streams.ContainsKey(stream));
 
         Game.Boot(data);
         Game.Run(0.5f);
@@ -88,6 +93,14 @@ public class PlayShopItemTests
         Assert.Null(OrgAcordSystem.instance.current);
         Assert.False(ritm.isPlaying);
         Assert.False(acord.isPlaying);
+
+        // A rhythm ended before it sounds: the delay measured at the next play counts from that play.
+        OrgRitmSystem.Play(Item<RitmData>("ritm_pop"));
+        OrgRitmSystem.instance.End();
+        Game.Run(2);
+        OrgRitmSystem.Play(Item<RitmData>("ritm_pop"));
+        Game.Run(0.3f);
+        Assert.InRange(GameManager.instance.audioDelay, 0f, 0.1f);
     }
 
     [Fact]
@@ -149,6 +162,10 @@ public class PlayShopItemTests
         Game.Run(1.2f);
         Assert.Equal("200", MiniProfile.instance.coinsText.text);
         Assert.Equal("200", Game.Find<UI_ShopButton>("Canvas/Pages/MainMenu/shopButton").coinsText.text);
+        // Effects take the two sources in turn, so the next effect leaves the last one playing.
+        var fx = SoundFxManager.instance.audioSource;
+        for (int i = 0; i < 3; i++) SoundFxManager.PlayFx(ShareResource.instance.buyAudioClip);
+        Assert.True(fx.isPlaying && fx.transform.GetChild(0).GetComponent<AudioSource>().isPlaying);
 
         GameManager.EarnXp(40);
         Assert.Equal(3, GameManager.level);
