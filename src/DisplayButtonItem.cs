@@ -140,7 +140,6 @@ public class DisplayButtonItem : MonoBehaviour
         }
         else if (item is PadData)
         {
-            PadData data = (PadData)item;
             type = Type.Pad;
             this.backGraphicImage.color = isUnlock ? ValueResources.instance._pad_display_color : ValueResources.instance._pad_display_deactive_color;
         }

@@ -219,7 +219,6 @@ public class OnlinePage : MonoBehaviour
 
 	void OnRefreshData(JObject data)
 	{
-		_ = (string)data["title"];
 		JArray array;
 		string jsonType;
 		// "clips" wins over "authors" when both are present; with neither, no server rows are

@@ -289,7 +289,7 @@ public class OrgManager:MonoBehaviour
                     AndroidNativeAudio.load(path, false, x => {
                         done = true;
                         currentProgress++;
-                        LoadingSystem.SetProgress((float)currentProgress/(float)progressCount);
+                        LoadingSystem.SetProgress((float)currentProgress/progressCount);
                         orgProfile.keys[i]._soundPoolAudioFileId = x;
                     });
                     // Loads run one after another; starting the next load before this callback

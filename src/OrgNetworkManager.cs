@@ -252,7 +252,7 @@ public class OrgNetworkManager : MonoBehaviour
             _serverTimeLogin = DateTime.Parse((string)x["now"]);
             _elapsedTime = 0;
             // A nonzero m counts as true.
-            m = ((int)x["m"]) == 0 ? false : true;
+            m = (int)x["m"] != 0;
             SaveSystem.SetString("AccountId", accountId.ToString());
             SaveSystem.Save();
             isLogin = true;

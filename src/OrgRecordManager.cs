@@ -262,7 +262,7 @@ public class OrgRecordManager : MonoBehaviour
                 gapTimer = -1;
                 status = Status.Recording;
                 currentClip = new RecordClip();
-                currentClip.localFileId = Util.CalculateMD5Hash(Guid.NewGuid().ToString()); ;
+                currentClip.localFileId = Util.CalculateMD5Hash(Guid.NewGuid().ToString());
                 currentClip.notes = new List<RecordClip.Note>();
                 OrgMenuManager.instance._recorderPanel_record_button.GetComponent<Animator>().Play("Recording");
                 OrgMenuManager.instance._recorderPanel_record_button.gameObject.SetActive(true);
@@ -508,17 +508,15 @@ public class OrgRecordManager : MonoBehaviour
                             obj.name = "#";
                             obj.transform.SetParent(recorderNotesContainer);
                             obj.SetActive(true);
-                            float x = note.duration;
                             obj.transform.position = organ.transform.position;
                             Vector3 pos = obj.transform.localPosition;
                             pos.x = note.time;
                             obj.transform.localPosition = pos;
                             SpriteRenderer spriteRenderer = obj.GetComponent<SpriteRenderer>();
-                            float newXSize = x;
                             spriteRenderer.sortingOrder = (int)(note.time * 100);
                             Vector2 _size = spriteRenderer.size;
                             spriteRenderer.color = organ.type == OrgKey.Type.Black ? Color.black : WhiteColor;
-                            _size.x = Mathf.Max(0.3f, newXSize);
+                            _size.x = Mathf.Max(0.3f, note.duration);
                             spriteRenderer.size = _size;
                             RecordNote rn = obj.GetComponent<RecordNote>();
                             rn.SetNote(note);
@@ -644,9 +642,8 @@ public class OrgRecordManager : MonoBehaviour
     List<RecordClip.Note> notes_e;
     void PhysicsProcess()
     {
-        int _tt = _cluster_notes_start_index;
         int _travCount = 0;
-        for (int i = _tt; i < _cluster_notes_count; i++)
+        for (int i = _cluster_notes_start_index; i < _cluster_notes_count; i++)
         {
             if (_travCount > 1)
                 break;
@@ -662,9 +659,8 @@ public class OrgRecordManager : MonoBehaviour
             }
         }
 
-        int _tte = _cluster_notes_end_index;
         _travCount = 0;
-        for (int i = _tte; i < _cluster_notes_count; i++)
+        for (int i = _cluster_notes_end_index; i < _cluster_notes_count; i++)
         {
             if (_travCount > 1)
                 break;
@@ -678,9 +674,8 @@ public class OrgRecordManager : MonoBehaviour
 
 
 
-        int _ttbe = _cluster_events_start_index;
         _travCount = 0;
-        for (int i = _ttbe; i < _cluster_events_count; i++)
+        for (int i = _cluster_events_start_index; i < _cluster_events_count; i++)
         {
             if (_travCount > 1)
                 break;

@@ -44,9 +44,7 @@ public class Rope : MonoBehaviour
 	{
 		vetrs = new List<Vector3>();
 		
-		var uvY = 0.0f;
 		var unit = 1.0f/segment;
-		uvY = 0;
 		
 		// Float stepping can add one extra point because of rounding; AnimationUpdate repeats the
 		// same loop, so both stay consistent.
@@ -88,10 +86,8 @@ public class Rope : MonoBehaviour
 	private void AnimationUpdate()
 	{
 		Vector3 r = transform.right;
-		var uvY = 0.0f;
 		var unit = 1.0f/segment;
 		int j = 0;
-		uvY = 0;
 		for (float i = 0; i < 1; i+=unit)
 		{
 			var s = vetrs[j];
@@ -105,7 +101,6 @@ public class Rope : MonoBehaviour
 				s += i*r*anim_power*Mathf.Sin(time*anim_speed+i*anim_wave+anim_seed);
 			lineRenderer.SetPosition(j,s);
 			j++;
-			continue;
 		}
 	}
 }

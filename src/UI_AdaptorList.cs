@@ -66,7 +66,6 @@ public class UI_AdaptorList : MonoBehaviour
             UI_AdaptorItem obj = Instantiate(sample, container);
             obj.rect = obj.GetComponent<RectTransform>();
             obj.gameObject.SetActive(true);
-            RectTransform rt = obj.GetComponent<RectTransform>();
             obj.index = -1;
             adaptorList.Add(obj);
         }

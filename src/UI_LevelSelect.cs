@@ -39,7 +39,6 @@ public class UI_LevelSelect : MonoBehaviour
                 GameObject button = Instantiate(_sampleButton, PageObj.transform);
                 button.SetActive(true);
                 button.name = "Button " + (ii + 1);
-                RectTransform btnRT = PageObj.GetComponent<RectTransform>();
                 // Levels run 1 to 24 across pages: page index 1, slot 0 is level 9.
                 int currentLevel = (i * 8) + ii + 1;
                 
