@@ -12,7 +12,7 @@ public class GamePage : MonoBehaviour
   public Animator display_normalMode;
 
   public FreeCoinSlot freeSlotCoin;
-  public UnityEngine.GameObject freeCoinGameObject;
+  public GameObject freeCoinGameObject;
 
   public UnityEngine.UI.Button tvAdButton;
 
@@ -22,8 +22,8 @@ public class GamePage : MonoBehaviour
 
   private void OnEnable()
   {
-    OrgRecordManager.P.onKeyDown += new OrgRecordManager.ORG_KEY_PRESS_INT_EVENT(_earnExByKeydown);
-    OrgRecordManager.P.onStopRecord += new OrgRecordManager.ORG_KEY_PRESS_VOID_EVENT(OnEndRecord);
+    OrgRecordManager.P.onKeyDown += _earnExByKeydown;
+    OrgRecordManager.P.onStopRecord += OnEndRecord;
 
     opendTime = Time.time;
     // Changes when the day or a 5-hour band changes. Example: day 12 at 14:00 gives 12 + 2 = 14.
@@ -37,13 +37,11 @@ public class GamePage : MonoBehaviour
 
   private void OnDisable()
   {
-    // A new delegate wrapping the same method still unsubscribes, because delegate equality
-    // compares target and method.
-    OrgRecordManager.P.onKeyDown -= new OrgRecordManager.ORG_KEY_PRESS_INT_EVENT(_earnExByKeydown);
-    OrgRecordManager.P.onStopRecord -= new OrgRecordManager.ORG_KEY_PRESS_VOID_EVENT(OnEndRecord);
+    OrgRecordManager.P.onKeyDown -= _earnExByKeydown;
+    OrgRecordManager.P.onStopRecord -= OnEndRecord;
     OrgMenuManager.instance.onOpenOrgPage -= onOpenOrgPage;
-    OrgRecordManager.P.onKeyDown -= new OrgRecordManager.ORG_KEY_PRESS_INT_EVENT(CountKeyDown);
-    OrgRecordManager.P.onKeyUp -= new OrgRecordManager.ORG_KEY_PRESS_INT_EVENT(OnKeyUp);
+    OrgRecordManager.P.onKeyDown -= CountKeyDown;
+    OrgRecordManager.P.onKeyUp -= OnKeyUp;
   }
 
   public void OnOpendPage()
@@ -66,10 +64,10 @@ public class GamePage : MonoBehaviour
     // once however often the page opens; OnKeyUp removes it after 5 presses.
     if (!b.done)
     {
-      OrgRecordManager.P.onKeyDown -= new OrgRecordManager.ORG_KEY_PRESS_INT_EVENT(CountKeyDown);
-      OrgRecordManager.P.onKeyUp -= new OrgRecordManager.ORG_KEY_PRESS_INT_EVENT(OnKeyUp);
-      OrgRecordManager.P.onKeyDown += new OrgRecordManager.ORG_KEY_PRESS_INT_EVENT(CountKeyDown);
-      OrgRecordManager.P.onKeyUp += new OrgRecordManager.ORG_KEY_PRESS_INT_EVENT(OnKeyUp);
+      OrgRecordManager.P.onKeyDown -= CountKeyDown;
+      OrgRecordManager.P.onKeyUp -= OnKeyUp;
+      OrgRecordManager.P.onKeyDown += CountKeyDown;
+      OrgRecordManager.P.onKeyUp += OnKeyUp;
       swipeTutorialObj.SetActive(true);
     }
     else if (!TutorialManager.GetTutorial("Game_selectRitm").done)
@@ -200,8 +198,8 @@ public class GamePage : MonoBehaviour
   {
     if (firstTutorialKeyDownCounter >= 5)
     {
-      OrgRecordManager.P.onKeyDown -= new OrgRecordManager.ORG_KEY_PRESS_INT_EVENT(CountKeyDown);
-      OrgRecordManager.P.onKeyUp -= new OrgRecordManager.ORG_KEY_PRESS_INT_EVENT(OnKeyUp);
+      OrgRecordManager.P.onKeyDown -= CountKeyDown;
+      OrgRecordManager.P.onKeyUp -= OnKeyUp;
 
       TutorialManager.GetTutorial("Game_firstTouch").SetDone(true);
       TutorialManager.GetTutorial("first_Game_music").SetDone(true);
@@ -237,6 +235,6 @@ public class GamePage : MonoBehaviour
     yield return new WaitForSeconds(1);
     selectRitmTutorialObj.SetActive(true);
     // Unhooked in OnDisable.
-    OrgMenuManager.instance.onOpenOrgPage += new OrgMenuManager.ON_OPEN_ORG_PAGE(onOpenOrgPage);
+    OrgMenuManager.instance.onOpenOrgPage += onOpenOrgPage;
   }
 }
