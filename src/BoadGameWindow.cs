@@ -16,7 +16,7 @@ public class BoadGameWindow : Window
 		instance = this;
 	}
 
-	public UnityEngine.UI.Button dokanButton;
+	public Button dokanButton;
 	Text Description;
 	Text RemainingNumber;
 	Text TimeOut;

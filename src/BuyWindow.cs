@@ -12,12 +12,12 @@ using Debug = UnityEngine.Debug;
     {
         public static BuyWindow instance {get; private set;}
 
-        public UnityEngine.UI.Text text;
-        public UnityEngine.UI.Text priceStarts;
+        public Text text;
+        public Text priceStarts;
         public OnlineTimer onlineTimer;
         public GameObject videoButton;
         public GameObject demoPlay;
-        public UnityEngine.GameObject dokanButton;
+        public GameObject dokanButton;
         private int priceStars;
         private Action onBought;
         public Window shopWindow;

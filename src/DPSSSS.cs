@@ -7,7 +7,7 @@ using Debug = UnityEngine.Debug;
 /// </summary>
 public class DPSSSS : MonoBehaviour 
 {
-	public UnityEngine.UI.Text text;
+	public Text text;
 	private void Start () {
 		
 	}

@@ -60,7 +60,7 @@ public class FreeCoinSlot : MonoBehaviour
     // gives 0:1':0".
     if (type == FreeSlotType.videoAd && timer.elapsedTime < ValueResources.instance.videoCoin_videoLengthTimer && SaveSystem.GetBool("FirstVideo", false))
     {
-      TimeSpan t = System.TimeSpan.FromSeconds(ValueResources.instance.videoCoin_videoLengthTimer - timer.elapsedTime);
+      TimeSpan t = TimeSpan.FromSeconds(ValueResources.instance.videoCoin_videoLengthTimer - timer.elapsedTime);
       timerTxt.text = t.Hours + ":" + t.Minutes + "':" + t.Seconds + "\"";
     }
     else

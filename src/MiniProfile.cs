@@ -14,7 +14,7 @@ public class MiniProfile : MonoBehaviour
 
     public FText nicknameText;
     public FText levelText;
-    public UnityEngine.UI.Text coinsText;
+    public Text coinsText;
 
     public Text progressText;
     public Scrollbar xpScroll;

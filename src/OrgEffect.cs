@@ -12,7 +12,7 @@ public class OrgEffect : DataTypeBase
 	public float echo_speed;
 	public float echo_power;
 	public bool lerpMode;
-	public UnityEngine.Audio.AudioMixerGroup keyEffectMixer;
+	public AudioMixerGroup keyEffectMixer;
 
 	/// <summary>
 	/// Adds a cosine echo to the volume and clamps the result to the range 0 to 1.

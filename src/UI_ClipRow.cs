@@ -101,7 +101,7 @@ public class UI_ClipRow : UI_AdaptorList.UI_AdaptorItem
         {
             // Relative time uses local clock; a future timestamp gives a negative span and shows
             // "just now".
-            TimeSpan intervalTime = System.DateTime.Now - clip.offlineData.localDateTime;
+            TimeSpan intervalTime = DateTime.Now - clip.offlineData.localDateTime;
             if (intervalTime.TotalSeconds < 60)
             {
                 offlineDateText.text = "همین آلان";
