@@ -31,12 +31,12 @@ using UnityEngine.UI;
             // similar prices.
             foreach (var avatarData in ValueResources.GetAvatars().OrderByDescending(x => -x.priceStars+UnityEngine.Random.Range(-10,10)+(x.IsUnlock()?300:0)))
             {
-                var guo = Instantiate(sampleSlot, container);
-                guo.SetActive(true);
+                var slot = Instantiate(sampleSlot, container);
+                slot.SetActive(true);
                 // The "#" name marks cloned slots so that ClearContainer removes only those and
                 // keeps the hidden sample.
-                guo.name="#";
-                guo.GetComponent<AvatarSlot>().Bind(avatarData);
+                slot.name="#";
+                slot.GetComponent<AvatarSlot>().Bind(avatarData);
             }
 
             scrollRect.horizontalNormalizedPosition = 0;

@@ -40,10 +40,10 @@ public class EditorInfoClipWindow : Window
 
   public static void showDialog(OnlinePage.ClipRowData clip)
   {
-    // Editor-only objects are shown or hidden on each open, following OrgNetworkManager.m at that
-    // moment.
+    // Editor-only objects are shown or hidden on each open, following OrgNetworkManager.isModerator
+    // at that moment.
     foreach (GameObject o in instance._mObjects)
-      o.SetActive(OrgNetworkManager.m);
+      o.SetActive(OrgNetworkManager.isModerator);
 
     // The clip must be set before Show so OnOpen and the buttons act on the new clip.
     instance.clip = clip;

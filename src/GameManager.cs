@@ -31,7 +31,7 @@ public class GameManager : MonoBehaviour
 
 
 
-  int i;
+  int forceVideoStep;
 
   public delegate void INT(int prevCoins);
 
@@ -136,15 +136,15 @@ public class GameManager : MonoBehaviour
 
 
   /// <summary>
-  /// Tries a forced video on calls 1, 5, 9 and so on: i cycles 0 to 3.
+  /// Tries a forced video on calls 1, 5, 9 and so on: forceVideoStep cycles 0 to 3.
   /// </summary>
   public void ShowForceVideo_Step()
   {
-    if (i == 0)
+    if (forceVideoStep == 0)
       ShowForceVideo();
-    i++;
-    if (i > 3)
-      i = 0;
+    forceVideoStep++;
+    if (forceVideoStep > 3)
+      forceVideoStep = 0;
   }
   public void ShowForceVideo_Rand(float delay = 0)
   {

@@ -76,7 +76,7 @@ public class OfferWindow : Window
     {
         OfferResult result = new OfferResult();
 
-        var deffState = UnityEngine.Random.state;
+        var savedState = UnityEngine.Random.state;
 
         // The bundle choice and the profiles both follow the seed.
         UnityEngine.Random.InitState(seed);
@@ -112,7 +112,7 @@ public class OfferWindow : Window
         }
 
         // Restores the global Random state so other callers are unaffected by the seeding.
-        UnityEngine.Random.state = deffState;
+        UnityEngine.Random.state = savedState;
 
         return result;
     }

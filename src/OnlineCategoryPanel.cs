@@ -10,8 +10,8 @@ public class OnlineCategoryPanel : MonoBehaviour
     public Button reportsButtons;
     private void OnEnable()
     {
-        // The reports button shows only when OrgNetworkManager.m is true.
-        reportsButtons.gameObject.SetActive(OrgNetworkManager.m);
+        // The reports button shows only when OrgNetworkManager.isModerator is true.
+        reportsButtons.gameObject.SetActive(OrgNetworkManager.isModerator);
     }
     public void GoToMyMusics()
     {

@@ -106,19 +106,19 @@ public class OrgKey : MonoBehaviour
 		Refresh();
 	}
 
-	public void C_TouchDown(int i)
+	public void C_TouchDown(int touchId)
 	{
 		keyDownTouchTime = Time.time;
 		counter = 1;
-		C_TouchDown(i, true);
+		C_TouchDown(touchId, true);
 	}
 
-	public void C_TouchInSide(int i)
+	public void C_TouchInSide(int touchId)
 	{
 		keyDownTouchTime = Time.time;
 		counter = 1;
 		if (!isDown)
-			C_TouchDown(i, true);
+			C_TouchDown(touchId, true);
 	}
 
 	public void C_TouchOutSide()

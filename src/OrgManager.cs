@@ -218,13 +218,13 @@ public class OrgManager:MonoBehaviour
         }
     }
 
-    void OnApplicationFocus(bool a)
+    void OnApplicationFocus(bool hasFocus)
     {
         // Pause and resume are skipped during the first 15 seconds, while the pool may still be
         // loading at startup.
         if(Time.time>15)
         {
-            if (a)
+            if (hasFocus)
             {
                 AndroidNativeAudio.resumeAll();
             }

@@ -39,7 +39,7 @@ public class OrgNetworkManager : MonoBehaviour
     public static bool isLogin;
 
     public static long accountId;
-    public static bool m;
+    public static bool isModerator;
 
     private static DateTime _serverTimeLogin;
     private static float _elapsedTime;
@@ -252,7 +252,7 @@ public class OrgNetworkManager : MonoBehaviour
             _serverTimeLogin = DateTime.Parse((string)x["now"]);
             _elapsedTime = 0;
             // A nonzero m counts as true.
-            m = (int)x["m"] != 0;
+            isModerator = (int)x["m"] != 0;
             SaveSystem.SetString("AccountId", accountId.ToString());
             SaveSystem.Save();
             isLogin = true;

@@ -50,9 +50,9 @@ public class OrgPadSystem : MonoBehaviour
     }
 
 
-    public static void Play(PadData ritm)
+    public static void Play(PadData pad)
     {
-        instance.StartCoroutine(instance._Play(ritm));
+        instance.StartCoroutine(instance._Play(pad));
     }
 
 

@@ -764,11 +764,11 @@ public class OrgRecordManager : MonoBehaviour
         }
         else if (P.training)
         {
-            var @in = P.inTriggerNotesFull.Find(i => i._note.midi == midi);
+            var triggerNote = P.inTriggerNotesFull.Find(i => i._note.midi == midi);
             if (fromTouch)
             {
-                float mud = P.inTriggerNotesFull.Count(i => !i.isDone) == 0 ? -1 : P.inTriggerNotesFull.Where(i => !i.isDone).Min(i => Math.Abs(OrgManager.MidiIdToOrgKey(i._note.midi).Position.z - OrgManager.MidiIdToOrgKey(midi).Position.z)) * 8.3f;
-                if (mud == 0)
+                float minKeyDistance = P.inTriggerNotesFull.Count(i => !i.isDone) == 0 ? -1 : P.inTriggerNotesFull.Where(i => !i.isDone).Min(i => Math.Abs(OrgManager.MidiIdToOrgKey(i._note.midi).Position.z - OrgManager.MidiIdToOrgKey(midi).Position.z)) * 8.3f;
+                if (minKeyDistance == 0)
                 {
                     P.assistTimer = P.mistakeAssitTime;
                 }
@@ -780,9 +780,9 @@ public class OrgRecordManager : MonoBehaviour
                     P.assistTimer = P.mistakeAssitTime;
                 }
             }
-            if (@in != null)
+            if (triggerNote != null)
             {
-                @in.isDone = true;
+                triggerNote.isDone = true;
                 P._customTimerSpeed = 1;
                 register = true;
                 P.score++;
@@ -980,10 +980,10 @@ public class OrgRecordManager : MonoBehaviour
                 break;
             case "PAD":
                 {
-                    var acord = ValueResources.GetPads().Find(x => x.key == re._event.value);
-                    if (acord != null)
+                    var pad = ValueResources.GetPads().Find(x => x.key == re._event.value);
+                    if (pad != null)
                     {
-                        OrgPadSystem.Play(acord);
+                        OrgPadSystem.Play(pad);
                     }
                 }
                 break;

@@ -26,7 +26,7 @@ public class Rope : MonoBehaviour
 	private float time;
 	private float time2;
 
-	private int cOpt;
+	private int frameCounter;
 	private static int seed;
 	
 	private void Start ()
@@ -37,7 +37,7 @@ public class Rope : MonoBehaviour
 		
 		// The static seed makes successive ropes start their frame counters at different values,
 		// so their updates happen on different frames.
-		cOpt = (int)Mathf.Repeat(seed,2);
+		frameCounter = (int)Mathf.Repeat(seed,2);
 	}
 
 	private void Make()
@@ -73,12 +73,12 @@ public class Rope : MonoBehaviour
 	{
 		time += Time.deltaTime*anim_speed;
 		time2 += Time.deltaTime*anim_speed*1.1234565f;
-		cOpt++;
+		frameCounter++;
 		// The animation runs only every third frame.
-		if(cOpt > 2)
+		if(frameCounter > 2)
 		{
        		AnimationUpdate();
-			cOpt = 0;
+			frameCounter = 0;
 		}
 		
 	}

@@ -82,9 +82,9 @@ public class UI_ClipRow : UI_AdaptorList.UI_AdaptorItem
                 onlineFillStar.fillAmount = ValueResources.instance.avgRateToFillStarAmount.Evaluate(avgRate);
             }
             onlineRateNumText.text = rates.ToString();
-            // The remove button shows for the clip's own author or when OrgNetworkManager.m is
-            // set.
-            onlineRemoveClipButton.gameObject.SetActive(accountId == OrgNetworkManager.accountId || OrgNetworkManager.m);
+            // The remove button shows for the clip's own author or when
+            // OrgNetworkManager.isModerator is set.
+            onlineRemoveClipButton.gameObject.SetActive(accountId == OrgNetworkManager.accountId || OrgNetworkManager.isModerator);
             TimeSpan clipTime = TimeSpan.FromSeconds(clipLenght);
             // Minutes exclude whole hours, so a clip of 3725 seconds shows 2 minutes 5 seconds.
             onlineTimeLenghtText.text = clipTime.Minutes + "': " + clipTime.Seconds + "\"";
@@ -95,7 +95,7 @@ public class UI_ClipRow : UI_AdaptorList.UI_AdaptorItem
             authorRankNumber.text = clip.rank.ToString();
             authorNickname.text = Farsi.ToFarsi(nickname);
             authorScore.text = Farsi.ToFarsi(score.ToString());
-            onlineRemoveClipButton.gameObject.SetActive(OrgNetworkManager.m);
+            onlineRemoveClipButton.gameObject.SetActive(OrgNetworkManager.isModerator);
         }
         else
         {

@@ -30,7 +30,7 @@ public static class Game
         // As at a relaunch: the static events of the last run's objects, the login state and the volume start anew.
         foreach (var e in new[] { "onChangeCoins", "onChangeXp", "onChangeLevel" })
             typeof(GameManager).GetField(e, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        foreach (var f in new[] { "_serverTimeLogin", "_elapsedTime", "isLogin", "accountId", "m" })
+        foreach (var f in new[] { "_serverTimeLogin", "_elapsedTime", "isLogin", "accountId", "isModerator" })
         {
             var field = typeof(OrgNetworkManager).GetField(f, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
             field.SetValue(null, Activator.CreateInstance(field.FieldType));

@@ -318,7 +318,7 @@ public class OnlineT2Tests
         {
             Game.Boot(api: server.Url);
             Assert.True(Game.Until(() => Game.Logged("Login:Success")));
-            Assert.True(OrgNetworkManager.m);
+            Assert.True(OrgNetworkManager.isModerator);
             GameManager.EarnXp(12);
             string tag = OnlineKit.Tag(), id = OnlineKit.Publish(tag);
             OnlineKit.GoOnline();
